@@ -1,9 +1,7 @@
-using Stores;
 using UnityEngine;
 using System.Collections;
 using System;
 using LitJson;
-using Tacticsoft;
 
 /// <summary>
 /// Pool of 16 AudioSources. Slot 0 is kept for music and slots 1 to 15 for sound effects.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Stores;
 using UnityEngine.UI;
 using System;
 
@@ -31,6 +30,13 @@ public class GameMgr : Singleton<GameMgr>
 
     private GameMgr () { }
 
+    // The scene puts GameMgr first, so the app open is counted and Init runs before any Start.
+    private void Awake ()
+    {
+        TechMgr.Datastore.GameDb.appOpenCount++;
+        Init();
+    }
+
     /// <summary>
     /// Audios.Init must run first: it creates the AudioSources that the volume calls at the end of
     /// this method index into.
@@ -57,6 +63,10 @@ public class GameMgr : Singleton<GameMgr>
 
         TechMgr.Billing.OnRestoreCompletedDelegate -= OnRestoreCompletedDelegate;
         TechMgr.Billing.OnRestoreCompletedDelegate += OnRestoreCompletedDelegate;
+
+        // Backdoor Events
+        TechMgr.Backdoor.OnBackdoorAuthorizedDelegate -= OnBackdoorAuthorizedDelegate;
+        TechMgr.Backdoor.OnBackdoorAuthorizedDelegate += OnBackdoorAuthorizedDelegate;
 
         // -1 marks a save that has never been seeded; only then are share, skip-price and gift
         // values copied from the tuner, so later in-game changes are not overwritten.

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Internal;
 
 public class GameModel : MonoBehaviour
 {
@@ -1117,6 +1116,13 @@ public class GameModel : MonoBehaviour
 			else
 			{
 				GameStatus.missionStageOrder++;
+				// The mission's last stage is cleared: it hands back to the main run, as HomeScene.Start does.
+				if (GameStatus.missionStageOrder == OGTuner.globalParam.missionParamList[GameStatus.nowMission].stageParamList.Count)
+				{
+					GameScene.ctrl.EndMission();
+					StartCoroutine("StageChangeIE", false);
+					yield break;
+				}
 			}
 			// For missions, the slide-out transition plays only after the mission's last stage.
 			// Stages inside a mission switch in place.
@@ -1204,6 +1210,7 @@ public class GameModel : MonoBehaviour
 							break;
 						}
 					}
+					GameScene.storeModel.ShowStoreReminderIfConditionOk();
 				}
 			}
 			else
@@ -1413,7 +1420,8 @@ public class GameModel : MonoBehaviour
 				GameScene.view.darkModeMask.SetActive(true);
 			}
 		}
-		if (isClearStage)
+		// Only the main run flies the static knives in (ShotStaticKnifeWhenEnterStage); a mission keeps them in place.
+		if (isClearStage && GameStatus.nowMission == 0)
 		{
 			SetShotStaticKnife();
 		}
@@ -1641,7 +1649,8 @@ public class GameModel : MonoBehaviour
 		{
 			ResumeAll();
 		}
-		if (GameStatus.nowMission == 0 && !GameStatus.isHomeShowing)
+		// A mission unlocks too: nothing else would give its taps back.
+		if (!GameStatus.isHomeShowing)
 		{
 			Scenes.ScreenLock(false);
 		}
@@ -2840,6 +2849,7 @@ public class GameModel : MonoBehaviour
 		Scenes.ScreenFlash(1f);
 		Scenes.ScreenLock(false);
 		GameStatus.isRevive = false;
+		GameStatus.stayInScene = StayInScene.Game;
 		view.secondChanceObj.SetActive(true);
 		view.leftCountText.color = new Color(view.leftCountText.color.r, view.leftCountText.color.g, view.leftCountText.color.b, 0);
 		LeanTween.textAlpha(view.secondChanceObj.GetComponent<RectTransform>(), 1f, 2f).setOnComplete(() =>

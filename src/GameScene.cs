@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using System;
-using UnityEngine.Networking;
 using System.Linq;
 
 public class GameScene : BaseScene {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-using TechMgr.Datastore;
+using static TechMgr.Datastore;
 
 public class GameView : MonoBehaviour
 {

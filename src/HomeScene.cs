@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TechMgr;
-using TechMgr.Mission;
 
 /// <summary>
 /// Title screen shown over the main game. It fades in the title and target, waits for a tap or

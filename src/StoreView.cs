@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using UP;
 
 /// <summary>
 /// Drives the store screen. InitStore builds the fruit, knife and wall grids once, then sets

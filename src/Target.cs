@@ -1,5 +1,4 @@
 using UnityEngine;
-using UP;
 
 /// <summary>
 /// Handles a thrown knife entering the target: it sticks, applies stage modifiers, and checks for
