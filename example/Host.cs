@@ -284,7 +284,10 @@ public class Host {
             return;
         }
         Text text = go.GetComponent<Text>();
-        Print(name + " active=" + (go.activeInHierarchy ? "true" : "false") + (text != null ? " text=\"" + (text.text ?? "").Replace("\n", "\\n") + "\"" : ""));
+        // Audio sources as the ear would have them: each one's volume, "+" while it plays.
+        AudioSource[] sources = go.GetComponents<AudioSource>();
+        string audio = sources.Length == 0 ? "" : " audio=\"" + string.Join(" ", sources.Select(s => s.volume.ToString(CultureInfo.InvariantCulture) + (s.isPlaying ? "+" : ""))) + "\"";
+        Print(name + " active=" + (go.activeInHierarchy ? "true" : "false") + (text != null ? " text=\"" + (text.text ?? "").Replace("\n", "\\n") + "\"" : "") + audio);
     }
 
     // The object of that name: an active one first.
@@ -304,6 +307,7 @@ public class Host {
         int fails = db.stageDataList != null && order < db.stageDataList.Count ? db.stageDataList[order].failCount : 0;
         return "screen=" + GameStatus.stayInScene + " stage=" + (order + 1) + " mission=" + GameStatus.nowMission + "/"
             + (GameStatus.missionStageOrder + 1) + " knives=" + GameStatus.nowKnifeLeft + " coins=" + db.coinHoldCount
-            + " highest=" + db.highestStageOrderStay + " fails=" + fails + " locked=" + (Locked ? "true" : "false");
+            + " highest=" + db.highestStageOrderStay + " fails=" + fails + " locked=" + (Locked ? "true" : "false")
+            + " banner=" + (TechMgr.Ad.isBannerShown ? "true" : "false");
     }
 }

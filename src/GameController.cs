@@ -111,12 +111,13 @@ public class GameController : MonoBehaviour
         GameStatus.stayInScene = StayInScene.Store;
     }
 
-    // The reward knife stays in the store.
+    // The reward knife stays in the store, won for good: saved at once, as "use" saves it.
     public void OnBossExitBtnDown()
     {
         if (GameStatus.isBossRewardShowing)
         {
             audios.PlaySfx(audios.Button);
+            TechMgr.Datastore.SaveGameDbToDisk();
             GameStatus.isBossRewardShowing = false;
         }
     }

@@ -579,6 +579,7 @@ public class StoreController : MonoBehaviour {
 	        	LeanTween.delayedCall(0.3f, () =>
 		        {
 		            Model.OpenStore(1);
+		            OnTagDown(1);
 		        });
 			}
 			else
@@ -597,8 +598,7 @@ public class StoreController : MonoBehaviour {
 	public void OnExitBtnDown()
 	{
 		Model.StartCoroutine("CloseStore");
-		// Store state is cleared at once. On the select path CloseStore runs without clearing
-		// isStoreShowing here.
+		// Store state is cleared at once; on the select paths CloseStore clears it.
 		GameStatus.isStoreShowing = false;
 	}
 

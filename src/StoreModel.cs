@@ -945,6 +945,8 @@ public class StoreModel : MonoBehaviour
         Scenes.ScreenLock(true);
 
         GameStatus.stayInScene = StayInScene.Null;
+        // Every way out of the store ends it; the select paths never cleared it.
+        GameStatus.isStoreShowing = false;
 
         GameScene.instance.MainCanvas.gameObject.SetActive(true);
         GameScene.instance.RotateCanvas.gameObject.SetActive(true);

@@ -53,6 +53,7 @@ namespace TechMgr {
             }
             interstitialLoaded = false;
             interstitialShownCount++;
+            NativeHelper.print("AD interstitial");
         }
 
         public static void LoadBanner() {

@@ -27,6 +27,16 @@ public sealed class GameRun : IDisposable {
         Type hostType = context.LoadFromAssemblyName(new AssemblyName("Example")).GetType("Host");
         host = Activator.CreateInstance(hostType, this.dataDir, seed, output);
         execute = hostType.GetMethod("Execute");
+        // The tuner's alert opens at every start; the player dismisses it.
+        Do("alert 0");
+    }
+
+    // A data folder holding a save with these fields (JSON members of GameDb); the rest keep their
+    // first-run values.
+    public static string Save(string fields) {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        File.WriteAllText(Path.Combine(dir, "GameDb.json"), "{" + fields + "}");
+        return dir;
     }
 
     // Runs the commands and returns what they printed.
@@ -64,6 +74,13 @@ public sealed class GameRun : IDisposable {
         else {
             t.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
         }
+    }
+
+    // A static field of the game's code in this run, for what the screen shows but `state` does not
+    // print (the banner, the gift bar's slide).
+    public object GetStatic(string type, string member) {
+        Type t = context.LoadFromAssemblyName(new AssemblyName("Game")).GetType(type);
+        return t.GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     }
 
     public void Dispose() {
