@@ -11,8 +11,6 @@ using UnityEngine.UI;
 
 public class Host {
     const float frameTime = 1f / 60f;
-    static Host current;
-    static List<(FieldInfo, object)> firstStatics;
 
     readonly TextWriter output;
     Scene scene;
@@ -20,8 +18,8 @@ public class Host {
 
     public Host(string dataDir, int seed, TextWriter output) {
         this.output = output;
-        current = this;
-        NewProcess();
+        // A wipe of the save reloads the scene, as the SDK would reload Unity's.
+        TechMgr.Datastore.onDataReset += () => reloadPending = true;
         Directory.CreateDirectory(dataDir);
         Application.persistentDataPath = dataDir;
         UnityEngine.Random.InitState(seed);
@@ -38,32 +36,6 @@ public class Host {
         Start();
         TechMgr.Tuner.Load();
         Frame();
-    }
-
-    // A host is a new start of the app: what an earlier one in this process left in static
-    // state (game flags, tweens, the SDK's handlers and open alerts) goes, as with a new process.
-    static void NewProcess() {
-        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        if (firstStatics == null) {
-            // The game's static flags as the app starts: values, or a new object of the kind.
-            firstStatics = new List<(FieldInfo, object)>();
-            foreach (Type t in new[] { typeof(GameStatus), typeof(GameModel), typeof(GameView) })
-                foreach (FieldInfo f in t.GetFields(statics))
-                    if (!f.IsLiteral && !f.IsInitOnly) firstStatics.Add((f, f.GetValue(null)));
-        }
-        foreach (var (f, v) in firstStatics)
-            f.SetValue(null, v == null || v is string || v.GetType().IsValueType ? v : Activator.CreateInstance(v.GetType()));
-        Time.timeScale = 1f;
-        Application.isQuitRequested = false;
-        (typeof(LeanTween).GetField("tweens", statics)?.GetValue(null) as System.Collections.IList)?.Clear();
-        foreach (Type t in typeof(TechMgr.Datastore).Assembly.GetTypes()) {
-            if (t.Namespace == null || !t.Namespace.StartsWith("TechMgr")) continue;
-            foreach (FieldInfo f in t.GetFields(statics))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && f.Name != "print") f.SetValue(null, null);
-        }
-        (typeof(TechMgr.NativeHelper).GetField("openAlerts", statics)?.GetValue(null) as System.Collections.IList)?.Clear();
-        // A wipe of the save reloads the scene, as the SDK would reload Unity's.
-        TechMgr.Datastore.onDataReset += () => current.reloadPending = true;
     }
 
     void Print(string line) {
