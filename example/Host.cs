@@ -147,6 +147,12 @@ public class Host {
         get { return Scenes.instance != null && Scenes.instance.screenLockImg != null && Scenes.instance.screenLockImg.raycastTarget; }
     }
 
+    // A locked screen swallows the pointer, as the lock image would.
+    bool Swallowed(string what) {
+        if (Locked) Print(what + ": screen locked");
+        return Locked;
+    }
+
     // The home screen's tap panel covers the game while it shows; else the game's tap zone.
     void Tap() {
         GameObject target = scene.tapPanel != null && scene.tapPanel.activeInHierarchy ? scene.tapPanel : scene.tapZone;
@@ -154,10 +160,7 @@ public class Host {
             Print("error: nothing to tap");
             return;
         }
-        if (Locked) {
-            Print("tap: screen locked");
-            return;
-        }
+        if (Swallowed("tap")) return;
         Press(target);
     }
 
@@ -167,10 +170,7 @@ public class Host {
             Print("error: no active object named " + name);
             return;
         }
-        if (Locked) {
-            Print("click " + name + ": screen locked");
-            return;
-        }
+        if (Swallowed("click " + name)) return;
         if (go.GetComponent<Button>() == null && go.GetComponent<EventTrigger>() == null) {
             Print("click " + name + ": nothing to press there");
             return;
@@ -185,26 +185,15 @@ public class Host {
         Send(go, EventTriggerType.PointerUp, data);
         Send(go, EventTriggerType.PointerClick, data);
         Button b = go.GetComponent<Button>();
-        if (b != null && b.interactable && go.activeInHierarchy) {
-            try {
-                b.onClick.Invoke();
-            } catch (Exception e) {
-                Debug.LogException(e);
-            }
-        }
+        // UnityEvent.Invoke logs a failing listener and goes on.
+        if (b != null && b.interactable && go.activeInHierarchy) b.onClick.Invoke();
     }
 
     static void Send(GameObject go, EventTriggerType type, BaseEventData data) {
         EventTrigger et = go != null ? go.GetComponent<EventTrigger>() : null;
         if (et == null) return;
-        foreach (EventTrigger.Entry e in et.triggers.ToList()) {
-            if (e.eventID != type) continue;
-            try {
-                e.callback.Invoke(data);
-            } catch (Exception ex) {
-                Debug.LogException(ex);
-            }
-        }
+        foreach (EventTrigger.Entry e in et.triggers.ToList())
+            if (e.eventID == type) e.callback.Invoke(data);
     }
 
     static Vector2 ScreenPoint(GameObject go) {
@@ -225,10 +214,7 @@ public class Host {
             Print("error: the home screen is not showing");
             return;
         }
-        if (Locked) {
-            Print("drag: screen locked");
-            return;
-        }
+        if (Swallowed("drag")) return;
         var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
         var end = new Vector2(x, y);
         Input.mousePosition = start;

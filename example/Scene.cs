@@ -11,17 +11,18 @@ using UnityEngine.UI;
 // objects named "Component.field" ("GameView.revivePanel.yesBtnObj", "IapManager.itemBtnList[4]");
 // the structure the code reads (children, names, colliders, prefabs) is added by hand.
 public class Scene {
-    public const float orthoSize = 5f;
+    const float orthoSize = 5f;
     public static readonly Vector2 reference = new Vector2(1125, 2436);
     // World units per canvas unit: the canvases render through the orthographic camera.
-    public static readonly float canvasScale = 2f * orthoSize / reference.y;
+    static readonly float canvasScale = 2f * orthoSize / reference.y;
 
     // Collider sizes in canvas units. The fruit's edge is 173 x targetSize from its centre and a
     // knife's tip 178 above its pivot (GameModel places stuck knives 178 + 173 x size out).
     const float fruitRadius = 173f, tipOffset = 178f, tipRadius = 10f, bodyRadius = 36f, riskyRadius = 60f, coinRadius = 14f;
 
-    public GameObject gameMgr, gameScene, tapZone, tapPanel, eventSystem;
+    public GameObject tapZone, tapPanel;
     public EventSystem events;
+    GameObject gameMgr, gameScene, eventSystem;
     readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
     Transform templates;
     Canvas wallCanvas, rotateCanvas, mainCanvas, baseSecondCanvas, topCanvas, storeCanvas, homeCanvas;
@@ -183,7 +184,7 @@ public class Scene {
     }
 
     // Art is blank: a sprite or a clip is its name.
-    public static Sprite MakeSprite(string name) {
+    static Sprite MakeSprite(string name) {
         Sprite s = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
         s.name = name;
         return s;
@@ -220,8 +221,7 @@ public class Scene {
     void Fill(object holder, string prefix, Transform parent) {
         for (Type type = holder.GetType(); type != null && type.Assembly == typeof(GameScene).Assembly && type.Namespace == null; type = type.BaseType) {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), false)) continue;
-                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
                 string name = prefix + "." + f.Name;
                 object now = f.GetValue(holder);
                 Type t = f.FieldType;
@@ -239,7 +239,7 @@ public class Scene {
                     if (now is UnityEngine.Object o && o != null) continue;
                     object v = Make(t, name, f.Name, parent, holder);
                     if (v != null) f.SetValue(holder, v);
-                } else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null && t != typeof(string)) {
+                } else if (IsGroup(t)) {
                     if (now == null) f.SetValue(holder, now = Activator.CreateInstance(t, true));
                     Fill(now, name, GroupParent(name, parent));
                 }
@@ -257,18 +257,17 @@ public class Scene {
     static void Serialized(object holder, int depth) {
         for (Type type = holder.GetType(); type != null && type.Namespace == null; type = type.BaseType) {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                if (!IsSerialized(f)) continue;
                 Type t = f.FieldType;
                 object v = f.GetValue(holder);
                 if (v == null) {
                     if (t == typeof(string)) v = "";
                     else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
                     else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
-                    else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null) v = Activator.CreateInstance(t, true);
+                    else if (IsGroup(t)) v = Activator.CreateInstance(t, true);
                     if (v != null) f.SetValue(holder, v);
                 }
-                if (v != null && depth < 5 && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null)
+                if (v != null && depth < 5 && IsGroup(t))
                     Serialized(v, depth + 1);
             }
         }
@@ -278,9 +277,19 @@ public class Scene {
     static void Groups(object holder) {
         foreach (FieldInfo f in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
             Type t = f.FieldType;
-            if (t.IsClass && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null && f.GetValue(holder) == null)
+            if (!t.IsArray && IsGroup(t) && f.GetValue(holder) == null)
                 f.SetValue(holder, Activator.CreateInstance(t, true));
         }
+    }
+
+    // What Unity's serializer keeps: public or [SerializeField] fields, not readonly or [NonSerialized].
+    static bool IsSerialized(FieldInfo f) {
+        return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+    }
+
+    // A [Serializable] class of the game: a group of fields that the inspector shows in place.
+    static bool IsGroup(Type t) {
+        return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null;
     }
 
     // "GameView.stickerArray[2].Item" -> "GameView.stickerArray[].Item"
@@ -292,7 +301,7 @@ public class Scene {
         if (t == typeof(Sprite)) return MakeSprite(name);
         if (t == typeof(AudioClip)) return MakeClip(field);
         if (t == typeof(Material)) return MakeMaterial(name);
-        if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null && !typeof(UnityEngine.Object).IsAssignableFrom(t)) {
+        if (IsGroup(t) && !typeof(UnityEngine.Object).IsAssignableFrom(t)) {
             object group = Activator.CreateInstance(t, true);
             Fill(group, name, GroupParent(name, parent));
             return group;
@@ -418,10 +427,15 @@ public class Scene {
         Collider<CircleCollider2D>(knife, tipRadius, new Vector2(0, tipOffset), false);
         knife.AddComponent<GhostSprites>().enabled = false;
         Draw(New("Handle", knife.transform), sprite + " Handle");
+        k.riskyPolygonCollider2D = CloseColider(knife);
+    }
+
+    // A knife's near-miss collider on layer 8, which tells "Risky".
+    static PolygonCollider2D CloseColider(GameObject knife) {
         GameObject close = New("CloseColider", knife.transform);
         close.layer = 8;
         close.AddComponent<CloseColiderScript>();
-        k.riskyPolygonCollider2D = Collider<PolygonCollider2D>(close, riskyRadius, Vector2.zero, true);
+        return Collider<PolygonCollider2D>(close, riskyRadius, Vector2.zero, true);
     }
 
     #endregion
@@ -778,10 +792,7 @@ public class Scene {
                 Draw(hit, name);
                 hit.AddComponent<Knife>();
                 Collider<PolygonCollider2D>(hit, bodyRadius, Vector2.zero, true);
-                GameObject close = New("CloseColider", knife.transform);
-                close.layer = 8;
-                close.AddComponent<CloseColiderScript>();
-                Collider<PolygonCollider2D>(close, riskyRadius, Vector2.zero, true);
+                CloseColider(knife);
                 prefabs["Prefabs/Knife Static/" + name] = knife;
             }
         }

@@ -178,22 +178,23 @@ public class Menu : MonoBehaviour
 
     public void OnMusicBtnDown()
     {
-        bool isOn = !TechMgr.Datastore.GameDb.enableBgm;
-        TechMgr.Datastore.GameDb.enableBgm = isOn;
+        bool isOn = TechMgr.Datastore.GameDb.enableBgm = !TechMgr.Datastore.GameDb.enableBgm;
         // GameMgr.Init mutes a channel that starts off by its volume.
         audios.SetBGMVolume(isOn ? 0.6f : 0f);
         audios.EnabledBgm(isOn);
-        audios.PlaySfx(audios.Button);
-        ShowAudioTexts();
-        TechMgr.Datastore.SaveGameDbToDisk();
+        AudioToggled();
     }
 
     public void OnSoundBtnDown()
     {
-        bool isOn = !TechMgr.Datastore.GameDb.enableSfx;
-        TechMgr.Datastore.GameDb.enableSfx = isOn;
+        bool isOn = TechMgr.Datastore.GameDb.enableSfx = !TechMgr.Datastore.GameDb.enableSfx;
         audios.SetSFXVolume(isOn ? 1f : 0f);
         audios.EnabledSfx(isOn);
+        AudioToggled();
+    }
+
+    void AudioToggled()
+    {
         audios.PlaySfx(audios.Button);
         ShowAudioTexts();
         TechMgr.Datastore.SaveGameDbToDisk();

@@ -10,8 +10,6 @@ namespace TechMgr {
 
         // Read by the host and tests.
         public static bool isBannerShown;
-        public static int interstitialShownCount;
-        public static int videoShownCount;
 
         static bool videoLoaded, interstitialLoaded, bannerLoaded;
 
@@ -34,7 +32,6 @@ namespace TechMgr {
                 return;
             }
             videoLoaded = false;
-            videoShownCount++;
             OnVideoRewarded?.Invoke("coins", 1);
             OnVideoClosed?.Invoke();
         }
@@ -52,7 +49,6 @@ namespace TechMgr {
                 return;
             }
             interstitialLoaded = false;
-            interstitialShownCount++;
             NativeHelper.print("AD interstitial");
         }
 

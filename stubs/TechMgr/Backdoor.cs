@@ -10,8 +10,7 @@ namespace TechMgr {
 
         // The knob that opens the panel is only offered where the game enables it.
         public static bool isKnobEnabled;
-        public static readonly List<string> titles = new List<string>();
-
+        static readonly List<string> titles = new List<string>();
         static readonly List<KeyValuePair<string, Action>> buttons = new List<KeyValuePair<string, Action>>();
 
         public static List<string> buttonNames {

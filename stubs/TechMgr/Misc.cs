@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using LitJson;
 using UnityEngine;
 
 namespace TechMgr.Remote {
@@ -68,22 +67,18 @@ namespace TechMgr {
 
         public static AutoDb m_autoDb = new AutoDb();
         public static int postCount;
-        public static string lastPayload;
 
-        // No server to reach: the post that was due is kept, not sent.
+        // No server to reach: the post that was due is counted, not sent.
         public static void PostDataToServer() {
             postCount++;
-            lastPayload = JsonMapper.ToJson(new Dictionary<string, object> { { "auto", m_autoDb }, { "game", Datastore.GameDb } });
         }
     }
 
     public static class Tuner {
         public static event Action OnTunerLoadedDelegate;
-        public static bool isLoaded;
 
         // The tuning is the game's local one (OGTuner): loading it only has to be reported.
         public static void Load() {
-            isLoaded = true;
             OnTunerLoadedDelegate?.Invoke();
         }
     }

@@ -5,25 +5,16 @@ using UnityEngine;
 
 namespace TechMgr {
     public static class NativeHelper {
-        public class Alert {
+        class Alert {
             public string title, message;
             public string[] buttons;
             public OnAlertDismissedDelegate onDismissed;
         }
 
-        public class Share {
-            public string text, link, imagePath;
-        }
-
         // Where alerts and shares are shown (the host may redirect it).
         public static Action<string> print = Console.WriteLine;
-        public static Share lastShare;
 
         static readonly List<Alert> openAlerts = new List<Alert>();
-
-        public static int openAlertCount {
-            get { return openAlerts.Count; }
-        }
 
         public static void ShowAlert(string title, string message, string button) {
             Open(title, message, null, button);
@@ -59,7 +50,6 @@ namespace TechMgr {
         }
 
         public static void ShareCustomImage(string text, string link, string imagePath) {
-            lastShare = new Share { text = text, link = link, imagePath = imagePath };
             print("SHARE " + OneLine(text) + " | " + link + " | " + imagePath);
         }
 

@@ -57,9 +57,9 @@ public class OGAnimation : Singleton<OGAnimation> {
 
 // The flying knife's trail: recent positions kept as ghosts while enabled (nothing is drawn here).
 public class GhostSprites : MonoBehaviour {
-    public int trailSize = 5;
-    public float spawnInterval = 0.02f;
-    public List<Vector3> ghosts;
+    const int trailSize = 5;
+    const float spawnInterval = 0.02f;
+    List<Vector3> ghosts;
     float sinceLastGhost;
 
     void Awake() {
@@ -86,7 +86,6 @@ public class GhostSprites : MonoBehaviour {
 }
 
 public class GeoipData {
-    public class Names {
-        public string en = string.Empty, de = string.Empty, es = string.Empty, fr = string.Empty, ja = string.Empty, zh_CN = string.Empty;
-    }
+    // The country's names; the game reads none of them.
+    public class Names { }
 }

@@ -38,15 +38,6 @@ namespace UnityEngine {
                 if (i < routines.Count && routines[i].name == methodName) routines[i].Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine) {
-            for (int i = routines.Count - 1; i >= 0; i--)
-                if (i < routines.Count && routines[i].routine == routine) routines[i].Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine) {
-            if (!(routine is null) && routine.owner == this) routine.Stop();
-        }
-
         public void StopAllCoroutines() {
             while (routines.Count > 0) routines[routines.Count - 1].Stop();
         }
@@ -153,8 +144,6 @@ namespace UnityEngine {
                     return true;
                 case Coroutine c:
                     return WaitOn(c);
-                case IEnumerator e:
-                    return WaitOn(Start(owner, e, null));
                 default:
                     wait = Wait.Frame;
                     return true;
@@ -201,7 +190,6 @@ namespace UnityEngine {
     static class Lifecycle {
         internal sealed class Messages {
             public MethodInfo awake, start, update, lateUpdate, onEnable, onDisable, onDestroy, trigger;
-            public bool triggerTakesCollider;
         }
 
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
@@ -218,8 +206,6 @@ namespace UnityEngine {
                     onDisable = Find(t, "OnDisable", none), onDestroy = Find(t, "OnDestroy", none),
                     trigger = Find(t, "OnTriggerEnter2D", new[] { typeof(Collider2D) })
                 };
-                m.triggerTakesCollider = m.trigger != null;
-                m.trigger ??= Find(t, "OnTriggerEnter2D", none);
                 cache[t] = m;
             }
             return b.messages = m;
@@ -242,12 +228,11 @@ namespace UnityEngine {
             return coroutineCache[(type, name)] = found;
         }
 
-        // Exceptions are logged and the frame goes on, as in Unity. A message written as a coroutine runs as one.
+        // Exceptions are logged and the frame goes on, as in Unity.
         internal static void Call(MonoBehaviour b, MethodInfo m, object[] args = null) {
             if (m == null) return;
             try {
-                object r = m.Invoke(b, args);
-                if (r is IEnumerator e) b.StartCoroutine(e);
+                m.Invoke(b, args);
             } catch (TargetInvocationException e) {
                 Debug.LogException(e.InnerException);
             }

@@ -23,14 +23,10 @@ namespace UnityEngine {
         public static implicit operator bool(Object o) { return !Dead(o); }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return id; }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
+        // Local values are kept under the new parent, as Unity's Instantiate(original, parent).
         public static T Instantiate<T>(T original, Transform parent) where T : Object {
-            return (T)Cloner.Clone(original, parent, true);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object {
-            return (T)Cloner.Clone(original, null, false);
+            return (T)Cloner.Clone(original, parent);
         }
 
         // Removed at the end of the frame.
@@ -155,7 +151,7 @@ namespace UnityEngine {
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         static readonly object Skip = new object();
 
-        internal static Object Clone(Object original, Transform parent, bool keepLocal) {
+        internal static Object Clone(Object original, Transform parent) {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             if (src is null) throw new NotSupportedException("Instantiate of " + original.GetType().Name);
@@ -165,13 +161,7 @@ namespace UnityEngine {
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, c.GetType(), map, 0);
             // The copy is built inactive so that Awake sees every field already copied.
-            Transform t = copy.transform;
-            if (parent is null && !keepLocal && !src.isAsset) {
-                t.localPosition = src.transform.position;
-                t.localRotation = src.transform.rotation;
-                t.localScale = src.transform.lossyScale;
-            }
-            if (!(parent is null)) t.SetParent(parent, false);
+            if (!(parent is null)) copy.transform.SetParent(parent, false);
             if (src.selfActive) copy.SetActive(true);
             return map[original];
         }
@@ -259,16 +249,14 @@ namespace UnityEngine {
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
 
+    // Inspector layout only: there is no inspector to draw it.
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute {
-        public readonly float height;
-        public SpaceAttribute() { height = 8; }
-        public SpaceAttribute(float height) { this.height = height; }
+        public SpaceAttribute(float height = 8) { }
     }
 }

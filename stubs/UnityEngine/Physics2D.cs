@@ -44,14 +44,7 @@ namespace UnityEngine {
         internal static HashSet<long> touching = new HashSet<long>();
         static HashSet<long> next = new HashSet<long>();
         static Shape[] shapes = new Shape[64];
-        static readonly bool[,] ignored = new bool[32, 32];
         static readonly List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)>();
-
-        // The layer collision matrix of the project's settings; the host sets it.
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-            ignored[layer1, layer2] = ignore;
-            ignored[layer2, layer1] = ignore;
-        }
 
         static bool Live(Collider2D c) {
             return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
@@ -78,7 +71,6 @@ namespace UnityEngine {
                     if (!a.col.isTrigger && !b.col.isTrigger) continue;
                     if (!(a.body is null) && ReferenceEquals(a.body, b.body)) continue;
                     if (!Dynamic(a.body) && !Dynamic(b.body)) continue;
-                    if (ignored[a.col.gameObject.layer & 31, b.col.gameObject.layer & 31]) continue;
                     float dx = a.center.x - b.center.x, dy = a.center.y - b.center.y, r = a.radius + b.radius;
                     if (dx * dx + dy * dy >= r * r) continue;
                     long key = a.col.id < b.col.id ? ((long)a.col.id << 32) | (uint)b.col.id : ((long)b.col.id << 32) | (uint)a.col.id;
@@ -99,10 +91,7 @@ namespace UnityEngine {
 
         static void Send(GameObject g, Collider2D other) {
             foreach (Component c in g.components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed) {
-                    var m = Lifecycle.Of(mb);
-                    Lifecycle.Call(mb, m.trigger, m.triggerTakesCollider ? new object[] { other } : null);
-                }
+                if (c is MonoBehaviour mb && !mb.destroyed) Lifecycle.Call(mb, Lifecycle.Of(mb).trigger, new object[] { other });
         }
     }
 }

@@ -109,13 +109,11 @@ namespace UnityEngine {
         internal static double clock;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt) {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             clock += deltaTime;
             time = (float)clock;
@@ -124,7 +122,7 @@ namespace UnityEngine {
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     // The host presses keys and moves the pointer; a key pressed counts for the next frame only.
     public static class Input {
@@ -148,7 +146,7 @@ namespace UnityEngine {
         public static float dpi = 420;
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "persistent-data");
@@ -192,7 +190,6 @@ namespace UnityEngine {
     }
 
     public static class Debug {
-        public static void Log(object message) { Player.log?.Invoke(message?.ToString()); }
         public static void LogWarning(object message) { Player.log?.Invoke("Warning: " + message); }
         public static void LogError(object message) { Player.log?.Invoke("Error: " + message); }
         public static void LogException(Exception e) { Player.log?.Invoke(e.ToString()); }

@@ -94,17 +94,11 @@ namespace UnityEngine {
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        // A direct child by name, or a path such as "a/b".
+        // A direct child by name.
         public Transform Find(string n) {
-            Transform t = this;
-            foreach (string part in n.Split('/')) {
-                Transform found = null;
-                foreach (Transform c in t.children)
-                    if (c.name == part) { found = c; break; }
-                if (found is null) return null;
-                t = found;
-            }
-            return t;
+            foreach (Transform c in children)
+                if (c.name == n) return c;
+            return null;
         }
 
         // By index, as Unity's: children moved away during the loop are not an error.

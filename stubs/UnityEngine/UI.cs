@@ -34,10 +34,7 @@ namespace UnityEngine.Events {
 }
 
 namespace UnityEngine.EventSystems {
-    public enum EventTriggerType {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected,
-        Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
-    }
+    public enum EventTriggerType { PointerDown, PointerUp, PointerClick, Drag, BeginDrag, EndDrag }
 
     public class BaseEventData {
         public BaseEventData(EventSystem eventSystem) { }
