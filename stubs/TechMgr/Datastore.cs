@@ -47,9 +47,7 @@ namespace TechMgr {
         public static void SaveGameDbToDisk() {
             string json = JsonMapper.ToJson(GameDb);
             Directory.CreateDirectory(Application.persistentDataPath);
-            // Written beside and then moved over, so a crash never leaves half a save.
-            File.WriteAllText(FilePath + ".tmp", json);
-            File.Move(FilePath + ".tmp", FilePath, true);
+            File.WriteAllText(FilePath, json);
             Stats.SaveAccumulated();
         }
 
