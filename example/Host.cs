@@ -81,15 +81,17 @@ public class Host {
         if (Application.isQuitRequested && !quitShown) {
             quitShown = true;
             Print("QUIT");
+            Player.Close();
         }
     }
 
     public void Run(TextReader input) {
         string line;
         while (!Application.isQuitRequested && (line = input.ReadLine()) != null) {
-            if (line.Trim() == "quit") break;
             Execute(line);
         }
+        // The end of input closes the app as well.
+        Execute("quit");
     }
 
     public void Execute(string line) {
@@ -114,6 +116,9 @@ public class Host {
                     return;
                 }
                 Input.SetKeyDown(KeyCode.Escape);
+                break;
+            case "quit":
+                Application.Quit();
                 break;
             case "alert":
                 if (!int.TryParse(arg, out int button) || !TechMgr.NativeHelper.AnswerAlert(button))

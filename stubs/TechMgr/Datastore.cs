@@ -1,4 +1,4 @@
-// Stand-in for the maker's SDK (TechMgr): the save store, GameDb kept as JSON under Application.persistentDataPath.
+// Stand-in for the maker's SDK (TechMgr): the save store, GameDb kept as JSON under Application.persistentDataPath, written also when the app closes.
 using System;
 using System.IO;
 using LitJson;
@@ -11,6 +11,11 @@ namespace TechMgr {
 
         static GameDb gameDb;
         static string loadedFrom;
+
+        // As on a phone, what the game left unsaved is written when the app closes.
+        static Datastore() {
+            Application.quitting += SaveGameDbToDisk;
+        }
 
         static string FilePath {
             get { return Path.Combine(Application.persistentDataPath, "GameDb.json"); }

@@ -89,6 +89,9 @@ namespace UnityEngine {
             audioSources.RemoveAll(c => c.destroyed || c.gameObject.isAsset);
         }
 
+        // The app closes (its host ends, or Application.Quit took effect): what Unity raises on quit.
+        public static void Close() { Application.RaiseQuitting(); }
+
         // Drops every scene object (with OnDisable/OnDestroy, as a scene unload) and the frame's state.
         // Registered prefabs stay, as assets do.
         public static void Reset() {
@@ -152,8 +155,11 @@ namespace UnityEngine {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "persistent-data");
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isQuitRequested;
+        public static event Action quitting;
 
         public static void Quit() { isQuitRequested = true; }
+
+        internal static void RaiseQuitting() { quitting?.Invoke(); }
     }
 
     // Prefabs the host registers by path; a registered object becomes an asset, out of the scene.

@@ -21,7 +21,7 @@ public class SaveTests {
     }
 
     [Fact]
-    public void NewStartResumesSavedStageCoinsAndChosenItem() {
+    public void NewStartResumesStageCoinsAndChosenItemWrittenWhenTheAppCloses() {
         string dir = GameRun.Save("\"coinHoldCount\":150");
         using (var run = Start(dir)) {
             Throw(run, 5);
@@ -29,15 +29,24 @@ public class SaveTests {
             run.Do("click StoreView.enterBtn", "wait 2", "click StoreView.exitBtn", "wait 2");
             Throw(run, 6);
             Assert.Equal(("3", "151"), (run.State()["stage"], run.State()["coins"]));
-            // Stage 2's clear was an analytics post, not a save: the purchase saves it all at once.
-            run.Do("click StoreView.enterBtn", "wait 2", "click Frame 2", "click Frame 2", "wait 5");
-            Assert.Equal("21", run.State()["coins"]);
+            // Stage 3's clear is no save point: the app's close writes it.
+            run.Do("quit");
         }
-        using var again = Start(dir);
-        var state = again.State();
-        Assert.Equal(("3", "21", "2"), (state["stage"], state["coins"], state["highest"]));
-        again.Do("click StoreView.enterBtn", "wait 2");
-        Assert.Contains("text=\"Kiwi\"", again.Do("show StoreView.itemNameText"));
+        using (var run = Start(dir)) {
+            var state = run.State();
+            Assert.Equal(("3", "151", "2"), (state["stage"], state["coins"], state["highest"]));
+            // A knife bought, then selected: the selection is left to the close.
+            run.Do("click StoreView.enterBtn", "wait 2", "click StoreView.storeTab[1].tabObj", "wait 1",
+                "click Frame 2", "wait 1", "click Frame 2", "wait 1", "click Frame 2", "wait 2", "quit");
+        }
+        using (var run = Start(dir)) {
+            Assert.Contains("active=true", run.Do("show GameView.knifeSetList[0].color[1]"));
+            run.Do("quit");
+        }
+        // The fourth open of the app starts the game by itself.
+        using var again = new GameRun(dir);
+        again.Do("wait 4");
+        Assert.Equal("Game", again.State()["screen"]);
     }
 
     // No save, or one that can't be read, is a first start.
