@@ -385,6 +385,10 @@ public class Scene {
         GameObject target = Obj("GameView.targetGroup.target", fruit.transform);
         target.AddComponent<Target>();
         Collider<CircleCollider2D>(target, fruitRadius, Vector2.zero, true);
+        // The project's physics settings: a stuck knife (layer 10) and its close collider (8) never meet
+        // the fruit or coins (Default), so a canvas switched back on does not count a stuck knife again.
+        Physics2D.IgnoreLayerCollision(10, 0);
+        Physics2D.IgnoreLayerCollision(8, 0);
         Obj("GameView.targetGroup.imgGroup", self.transform);
         view.targetDefaultObj = New("Fruit Default", templates);
         Draw(view.targetDefaultObj, "Fruit");
@@ -413,9 +417,10 @@ public class Scene {
         }
     }
 
-    // The knife in hand, copied for each throw: layer 9 while it flies. Its body and its tip are
-    // colliders; its child 1 "CloseColider" tells a near miss ("Risky"). The knife in hand itself
-    // takes no part in physics: Shot sets its copy's body simulated and dynamic.
+    // The knife in hand, copied for each throw: layer 9 while it flies, its child 1 "CloseColider" too
+    // (Target moves them to 10 and 8 as it sticks). Its body and its tip are colliders; the
+    // CloseColider tells a near miss ("Risky"). The knife in hand itself takes no part in physics:
+    // Shot sets its copy's body simulated and dynamic.
     void MakeKnife(GameObject knife, string sprite) {
         knife.layer = 9;
         Draw(knife, sprite);
@@ -427,13 +432,13 @@ public class Scene {
         Collider<CircleCollider2D>(knife, tipRadius, new Vector2(0, tipOffset), false);
         knife.AddComponent<GhostSprites>().enabled = false;
         Draw(New("Handle", knife.transform), sprite + " Handle");
-        k.riskyPolygonCollider2D = CloseColider(knife);
+        k.riskyPolygonCollider2D = CloseColider(knife, 9);
     }
 
-    // A knife's near-miss collider on layer 8, which tells "Risky".
-    static PolygonCollider2D CloseColider(GameObject knife) {
+    // A knife's near-miss collider, which tells "Risky": on layer 8 once the knife is stuck.
+    static PolygonCollider2D CloseColider(GameObject knife, int layer) {
         GameObject close = New("CloseColider", knife.transform);
-        close.layer = 8;
+        close.layer = layer;
         close.AddComponent<CloseColiderScript>();
         return Collider<PolygonCollider2D>(close, riskyRadius, Vector2.zero, true);
     }
@@ -792,7 +797,7 @@ public class Scene {
                 Draw(hit, name);
                 hit.AddComponent<Knife>();
                 Collider<PolygonCollider2D>(hit, bodyRadius, Vector2.zero, true);
-                CloseColider(knife);
+                CloseColider(knife, 8);
                 prefabs["Prefabs/Knife Static/" + name] = knife;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: 2D bodies and colliders (as circles) and the trigger step that sends OnTriggerEnter2D.
+// Stand-in for the Unity engine: 2D bodies and colliders (as circles), the layer collision matrix and the trigger step that sends OnTriggerEnter2D.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -45,13 +45,19 @@ namespace UnityEngine {
         static HashSet<long> next = new HashSet<long>();
         static Shape[] shapes = new Shape[64];
         static readonly List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)>();
+        // The layer collision matrix: a project setting, so a scene reload keeps it.
+        static readonly bool[,] ignored = new bool[32, 32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
+            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+        }
 
         static bool Live(Collider2D c) {
             return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
         }
 
         // Pairs that start to overlap this frame, one of them a trigger, get OnTriggerEnter2D on both objects.
-        // As in Unity: colliders on one body never touch, and at least one body must be dynamic.
+        // As in Unity: colliders on one body or on ignored layers never touch, and at least one body must be dynamic.
         internal static void Step() {
             int n = 0;
             foreach (Collider2D c in Player.colliders) {
@@ -70,6 +76,7 @@ namespace UnityEngine {
                     Shape b = shapes[j];
                     if (!a.col.isTrigger && !b.col.isTrigger) continue;
                     if (!(a.body is null) && ReferenceEquals(a.body, b.body)) continue;
+                    if (ignored[a.col.gameObject.layer, b.col.gameObject.layer]) continue;
                     if (!Dynamic(a.body) && !Dynamic(b.body)) continue;
                     float dx = a.center.x - b.center.x, dy = a.center.y - b.center.y, r = a.radius + b.radius;
                     if (dx * dx + dy * dy >= r * r) continue;

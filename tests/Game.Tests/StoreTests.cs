@@ -183,4 +183,12 @@ public class StoreTests {
         Assert.Equal("Store", run.State()["screen"]);
         Assert.False(Active(run, "StoreView.wormFreeCoinBtn"));
     }
+
+    // The canvases come back on as the store closes; the knives stuck before count once.
+    [Fact]
+    public void StoreOpenedAndClosedMidStageKeepsTheKnivesLeft() {
+        using var run = Start();
+        run.Do("tap", "wait 0.5", "tap", "wait 0.5", "click StoreView.enterBtn", "wait 2", "key escape", "wait 2", "tap", "wait 1");
+        Assert.Equal(("3", 2), (run.State()["stage"], run.Int("knives")));
+    }
 }
