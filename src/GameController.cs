@@ -57,6 +57,8 @@ public class GameController : MonoBehaviour
         if (GameStatus.nowMission != 0)
         {
             GameStatus.missionStageOrder = 0;
+            // Fail hid the menu button; StageChangeIE shows it again only in the main run.
+            view.menuGroup.self.SetActive(true);
         }
         else if (TechMgr.Datastore.GameDb.highestStageOrderStay > 0)
         {
@@ -215,6 +217,12 @@ public class GameController : MonoBehaviour
         model.coinHoldCount -= GameStatus.skipCost;
         GameStatus.isSkipping = true;
         HideMenuNotice();
+        // A skip passes by StageChangeIE's "show store as default": a first clear builds it here.
+        if (GameStatus.enableStore && GameScene.instance.StoreCanvas.gameObject.activeSelf == false)
+        {
+            view.ActiveStoreUI(true);
+            GameScene.storeView.InitStore();
+        }
         if (GameStatus.isFail)
         {
             // What a retry or a revive would undo of the fail.

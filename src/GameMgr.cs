@@ -45,6 +45,12 @@ public class GameMgr : Singleton<GameMgr>
     {
         Audios.Init();
 
+        // A data reset reloads the scene, which starts in the main run with the menu closed: the
+        // old scene's menu and mission leave nothing in these statics.
+        GameStatus.isMenuShowing = false;
+        GameStatus.nowMission = 0;
+        GameStatus.enableStore = true;
+
         // Detect country
         DetectCountry();
 

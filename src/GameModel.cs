@@ -1730,7 +1730,11 @@ public class GameModel : MonoBehaviour
 		GameStatus.isSkipping = false;
 		GameStatus.isSomeIntroShowing = false;
 		GameStatus.isMenuSwitchStage = false;
-		GameStatus.stayInScene = StayInScene.Game;
+		// The home screen keeps its Home (the back key quits there); its StartGame sets Game.
+		if (!GameStatus.isHomeShowing)
+		{
+			GameStatus.stayInScene = StayInScene.Game;
+		}
 	}
 
 	IEnumerator ShowStoreTutorial()

@@ -161,6 +161,8 @@ public class Menu : MonoBehaviour
         }
         OnCancel(false);
         GameStatus.isMenuCallHome = true;
+        // As at the app's start, taps wait until home unlocks the screen for its own tap.
+        Scenes.ScreenLock(true);
         // The titles and the fruit go back where the scene had them, and nothing still tweens.
         foreach (var item in homeLayout)
         {

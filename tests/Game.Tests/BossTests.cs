@@ -149,6 +149,13 @@ public class BossTests {
             Assert.Equal("Game", run.State()["screen"]);
             Assert.Equal(10, run.Int("coins"));
         }
+        // Stage 1 of a first run: the skip builds the store, as the stage's clear would.
+        using (var first = Start("")) {
+            first.Do("backdoor", "backdoor Add 500 Coins", "click GameView.skipGroup.self", "wait 3");
+            Assert.Equal(("Game", "2", "480"), (first.State()["screen"], first.State()["stage"], first.State()["coins"]));
+            first.Do("click StoreView.enterBtn", "wait 2");
+            Assert.Equal("Store", first.State()["screen"]);
+        }
         using (var replay = Start("\"nowStageOrder\":1,\"highestStageOrderStay\":4,\"coinHoldCount\":500")) {
             Assert.False(Shown(replay, "GameView.skipGroup.self"));
         }

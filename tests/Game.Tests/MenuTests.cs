@@ -93,6 +93,7 @@ public class MenuTests {
                 Assert.Equal("8/1", run.State()["mission"]);
                 Assert.Equal("active=true text=\"2nd Attempts\"", Show(run, "GameView.stageTextObj"));
                 Assert.Equal("active=true text=\"32\"", Show(run, "GameView.totalLeftKnifeText"));
+                Assert.Equal("active=true", Show(run, "GameView.menuGroup.self"));
             }
         }
         Throw(run, 16, "0.15");
@@ -120,6 +121,11 @@ public class MenuTests {
         Assert.Equal("active=true", Show(run, "StoreView.enterBtn"));
         run.Do("tap", "wait 0.5");
         Assert.Equal(4, run.Int("knives"));
+        // In the main run too the screen stays locked until home waits for its tap.
+        run.Do("click GameView.menuGroup.self", "click Menu.homeBtn", "wait 0.3");
+        Assert.Contains("tap: screen locked", run.Do("tap"));
+        run.Do("wait 2");
+        Assert.Equal("Home", run.State()["screen"]);
     }
 
     [Fact]
@@ -149,10 +155,12 @@ public class MenuTests {
         Assert.Contains("\"enableBgm\":true", File.ReadAllText(Path.Combine(dir, "GameDb.json")));
     }
 
-    // Home on a first start; the boss and revive by the recipes of BossTests and AfterFailTests.
+    // Home on a first start and on stage 2, whose coins fly in while home waits; the boss and
+    // revive by the recipes of BossTests and AfterFailTests.
     [Fact]
     public void BackKeyQuitsHomeLeavesTheBossRewardAndMovesTheReviveOn() {
-        using (var home = new GameRun()) {
+        foreach (string save in new[] { "", "\"nowStageOrder\":1" }) {
+            using var home = new GameRun(GameRun.Save(save));
             home.Do("wait 3");
             Assert.Equal("Home", home.State()["screen"]);
             Assert.Contains("QUIT", home.Do("key escape"));

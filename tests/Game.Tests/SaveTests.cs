@@ -83,10 +83,16 @@ public class SaveTests {
         Assert.Equal(("4", "500", "999"), (again.State()["stage"], again.State()["coins"], again.State()["highest"]));
         Assert.Contains("text=\"Kiwi\"", again.Do("show StoreView.itemNameText"));
 
+        // Reset with the menu open inside a mission: the new scene plays the main run, menu closed.
+        again.Do("click GameView.menuGroup.self", "click Mission 8", "wait 3", "click GameView.menuGroup.self");
         again.Do("backdoor", "backdoor Reset all Data & Reload", "wait 4");
         Assert.False(File.Exists(SaveFile(again)));
         var state = again.State();
         Assert.Equal(("Home", "1", "0", "0"), (state["screen"], state["stage"], state["coins"], state["highest"]));
+        again.Do("tap", "wait 4");
+        Throw(again, 5);
+        again.Do("click StoreView.enterBtn", "wait 2");
+        Assert.Equal(("Store", "0/1", "2"), (again.State()["screen"], again.State()["mission"], again.State()["stage"]));
     }
 
     // Stage 3 is the first that allows the banner (AdBannerShowFromStageNum); ads go off mid-run
