@@ -200,6 +200,10 @@ public class Audios : MonoBehaviour
 
     public void ResumeSfx (AudioClip audio)
     {
+        if (!m_sfxEnabled)
+        {
+            return;
+        }
         AudioSource audioSource = GetAudioSourceForClip(audio);
         if (audioSource != null)
         {
@@ -238,14 +242,14 @@ public class Audios : MonoBehaviour
     }
 
     /// <summary>
-    /// This resumes every source, including ones that were stopped, not only paused ones.
+    /// Resumes only paused sources: stopped, finished or switched-off ones stay silent.
     /// </summary>
     public void ResumeAll (AudioClip audio)
     {
         for (int i = 0; i < AudioSources.Length; i++)
         {
             AudioSource audioSource = AudioSources[i];
-            audioSource.Play();
+            audioSource.UnPause();
         }
     }
 

@@ -435,11 +435,11 @@ public class GameModel : MonoBehaviour
 		}
 
 		GameStatus.lastInterstitialShowTime = (int)TechMgr.Stats.AppTimeInSeconds;
-		// Builds a rough day key (year*365 + month*30 + day). The key is only compared with the
-		// stored one. A larger key resets the daily rewarded-video count.
-		if (DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day > TechMgr.Datastore.GameDb.videoLimitDateTimeDay)
+		// Builds a day key (year*372 + month*31 + day) that grows with every new day. The key is only
+		// compared with the stored one. A larger key resets the daily rewarded-video count.
+		if (DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day > TechMgr.Datastore.GameDb.videoLimitDateTimeDay)
 		{
-			TechMgr.Datastore.GameDb.videoLimitDateTimeDay = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+			TechMgr.Datastore.GameDb.videoLimitDateTimeDay = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
 			TechMgr.Datastore.GameDb.todayVideoShowCount = 0;
 		}
 	}
@@ -2250,7 +2250,7 @@ public class GameModel : MonoBehaviour
 				view.stickerArray[0].Item[2].SetActive(false);
 				view.stickerArray[0].Item[3].SetActive(false);
 				LeanTween.cancel(view.stickerArray[0].Item[0]);
-				view.stickerArray[0].Item[0].transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+				view.stickerArray[0].Item[0].transform.rotation = Quaternion.identity;
 				view.stickerArray[0].Item[1].transform.localPosition = Vector3.zero;
 				view.stickerArray[0].Item[2].transform.localPosition = Vector3.zero;
 				view.stickerArray[0].Item[3].transform.localPosition = Vector3.zero;
@@ -2687,8 +2687,8 @@ public class GameModel : MonoBehaviour
 		});
 		TechMgr.Datastore.GameDb.shareSessionList.Add(new ShareSession
 		{
-			stageOrder = nowStageOrder == 0 ? 99 : nowStageOrder - 1,
-			failCount = TechMgr.Datastore.GameDb.stageDataList[nowStageOrder == 0 ? 99 : nowStageOrder - 1].failCount
+			stageOrder = nowStageOrder == 0 ? OGTuner.stageParam.Count - 2 : nowStageOrder - 1,
+			failCount = TechMgr.Datastore.GameDb.stageDataList[nowStageOrder == 0 ? OGTuner.stageParam.Count - 2 : nowStageOrder - 1].failCount
 		});
 		// canCloseSharePanel is set by ScreenShotAndShare or by the panel's exit.
 		yield return new WaitUntil(() => canCloseSharePanel);
@@ -2697,7 +2697,7 @@ public class GameModel : MonoBehaviour
 		yield return new WaitForSeconds(0.33f);
 		view.shareGroup.panel.transform.localPosition = Vector2.zero;
 		LeanTween.cancel(view.shareGroup.photoGroup);
-		view.shareGroup.photoGroup.transform.rotation = new Quaternion(0f, 0f, 0f, 0);
+		view.shareGroup.photoGroup.transform.rotation = Quaternion.identity;
 		canCloseSharePanel = false;
 		UnityEngine.Object.Destroy(_fruitCloneObj);
 		view.shareGroup.panel.SetActive(false);
@@ -2730,6 +2730,7 @@ public class GameModel : MonoBehaviour
 		newTex.ReadPixels(new Rect(shotPoint.x, shotPoint.y, (width * sizeFix), (height * sizeFix)), 0, 0);
 		newTex.Apply();
 		Byte[] bytes = newTex.EncodeToPNG();
+		UnityEngine.Object.Destroy(newTex);
 		File.WriteAllBytes(Application.persistentDataPath + "/Screenshot.png", bytes);
 		yield return WaitFor.EndOfFrame;
 		// The share reward is queued on getCoinWaitCount. GetCoin is restarted so the new total is
@@ -2778,7 +2779,7 @@ public class GameModel : MonoBehaviour
 		// day.
 		if (TechMgr.Datastore.GameDb.todayVideoShowCount == TechMgr.Remote.Config.AdVideoWatchLimitPerDay)
 		{
-			TechMgr.Datastore.GameDb.videoLimitDateTimeDay = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+			TechMgr.Datastore.GameDb.videoLimitDateTimeDay = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
 		}
 	}
 	IEnumerator VideoRewarded_Revive()

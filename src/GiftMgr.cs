@@ -100,8 +100,8 @@ public class GiftMgr : MonoBehaviour
             // With ads enabled the panel's bottom anchor is raised, and the gift's local position
             // is captured after that change.
             self.GetComponent<RectTransform>().anchorMin = new Vector2(0f, 0.07f);
-            giftLPos = gift.transform.localPosition;
         }
+        giftLPos = gift.transform.localPosition;
 
         // This is the shown position. Showing tweens the panel back here, and HideGiftBar moves it
         // 4 units below.
@@ -312,6 +312,9 @@ public class GiftMgr : MonoBehaviour
         // The coin reward runs on the model and is awaited before close is offered.
         yield return GameScene.model.StartCoroutine("VideoRewarded_Coin", giftCoin);
 
+        // Recording the claim advances giftPokeGoal and giftCoin to their next entries.
+        TechMgr.Datastore.GameDb.getGiftRewardOnStageNumList.Add(GameScene.model.nowStageOrder+1);
+
         closeBtnObj.SetActive(true);
         gift.SetActive(false);
         giftMask.SetActive(false);
@@ -319,9 +322,6 @@ public class GiftMgr : MonoBehaviour
         fillLineRectTransform.sizeDelta = new Vector2(0f, 24f);
         LeanTween.scaleY(fillLine, 0.33f, 0.1f);
         cutLineImg.enabled = false;
-
-        // Recording the claim advances giftPokeGoal and giftCoin to their next entries.
-        TechMgr.Datastore.GameDb.getGiftRewardOnStageNumList.Add(GameScene.model.nowStageOrder+1);
 
         // Holds this coroutine, and the caller waiting on it, until the panel is closed or the
         // player goes to the shop.

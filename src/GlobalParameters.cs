@@ -474,7 +474,7 @@ public class GlobalParameters
                   rotateSpeedMin = 170f,
                   rotateSpeedMax = 170f,
                   staticKnifeCount = 11,
-                  angleList = new List<float>{14, 14, 55, 55, 14, 14, 64, 14, 14, 55, 55, },
+                  angleList = new List<float>{14, 14, 55, 55, 14, 14, 56, 14, 14, 55, 55, },
                   showingTime = 0.4f,
                   hidingTime = 4f,
                   shotLight = 2,

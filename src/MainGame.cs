@@ -194,6 +194,8 @@ public class MainGame : MonoBehaviour
             GameStatus.nowRotateSpeed *= -1;
         }
 
+        maxRotateSpeed = nowParam.rotateSpeedMax;
+        minRotateSpeed = nowParam.rotateSpeedMin;
         // Rubber banding applies only to the main stages (mission 0) and only to stages with no
         // extra knives.
         if (GameStatus.nowMission == 0 && nowParam.extraKnife == 0)
@@ -204,10 +206,6 @@ public class MainGame : MonoBehaviour
         // For example, with rotateSpeedMin 100 and rotateSpeedMax 300 the step is 0.01 * 400 / 8 =
         // 0.5 per frame, so the ramp speed depends on frame rate.
         rotateSpeedCount = 0.01f * (Math.Abs(nowParam.rotateSpeedMax) + Math.Abs(nowParam.rotateSpeedMin)) / 8f;
-        // Set after RubberBanding, so these assignments replace the scaled max and min it wrote;
-        // only nowRotateSpeed keeps the rubber-banding rate.
-        maxRotateSpeed = nowParam.rotateSpeedMax;
-        minRotateSpeed = nowParam.rotateSpeedMin;
         //************************以下为协程
 
         //反转
@@ -875,8 +873,6 @@ public class MainGame : MonoBehaviour
     /// <param name="disY"></param>
     private void ShotTopKnife(float flyTime, float disY)
     {
-        // extraKnife always holds the newest clone, so the completion callback resets the collider
-        // offset on whichever knife was spawned last, not always this one.
         extraKnife = Instantiate(GameScene.view.playerKnife, GameScene.view.tempGroup);
         if (!extraKnife.activeSelf)
         {
@@ -890,11 +886,13 @@ public class MainGame : MonoBehaviour
         knifeCloneRigid.bodyType = RigidbodyType2D.Dynamic;
 
         leanTweenObjList.Add(extraKnife);
+        // extraKnife holds the newest clone; the callback resets this knife's collider.
+        GameObject topKnife = extraKnife;
         // The end height grows with the stage's target size: 475 + 170 * targetSize in local
         // units.
         LeanTween.moveLocalY(extraKnife, 475f + 170f * nowParam.targetSize, flyTime).setOnComplete(() =>
         {
-            extraKnife.GetComponent<PolygonCollider2D>().offset = new Vector2();
+            topKnife.GetComponent<PolygonCollider2D>().offset = new Vector2();
         });
     }
 }

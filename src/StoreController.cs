@@ -516,9 +516,7 @@ public class StoreController : MonoBehaviour {
 
 			if(TechMgr.Datastore.GameDb.holdFruitCount + TechMgr.Datastore.GameDb.holdKnifeCount + TechMgr.Datastore.GameDb.holdWallCount <= 3)
 			{
-				// This removes a new lambda, not the one that was added, so the scroll listener is
-				// not detached by this call.
-				View.scrollView.onValueChanged.RemoveListener((Vector2 v2) => OnScrollValueChange(v2));
+				View.scrollView.onValueChanged.RemoveListener(OnScrollValueChange);
 			}
 
 			_CSM.Instance.Audios.PlaySfx(_CSM.Instance.Audios.Unlock);

@@ -236,7 +236,7 @@ public class StoreModel : MonoBehaviour
         // total. CloseStore uses the same threshold to fade the dialog box.
         if(TechMgr.Datastore.GameDb.holdFruitCount + TechMgr.Datastore.GameDb.holdKnifeCount + TechMgr.Datastore.GameDb.holdWallCount <= 3)
         {
-            View.scrollView.onValueChanged.AddListener((v2) => { Ctrl.OnScrollValueChange(v2); });
+            View.scrollView.onValueChanged.AddListener(Ctrl.OnScrollValueChange);
         }
 
         // Selected frame numbers are stored one higher than the index the game model takes, so
@@ -639,8 +639,7 @@ public class StoreModel : MonoBehaviour
         switch (nowTag)
         {
             case NowStoreTag.Knife:
-                // This adds 15 to the quaternion's z component, not to an angle in degrees.
-                LeanTween.rotateZ(selectedItem, selectedItemQ.z + 15f, 0.5f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
+                LeanTween.rotateZ(selectedItem, selectedItemQ.eulerAngles.z + 15f, 0.5f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
                 break;
 
             case NowStoreTag.Fruit:
@@ -843,6 +842,7 @@ public class StoreModel : MonoBehaviour
 
         Transform objTransform = obj.itemObj.transform;
         Transform parentTmp = objTransform.parent;
+        int siblingTmp = objTransform.GetSiblingIndex();
         obj.itemObj.transform.SetParent(View.newItemAnime.groupObj.transform);
 
         RectTransform objRectTransform = obj.itemObj.GetComponent<RectTransform>();
@@ -897,7 +897,7 @@ public class StoreModel : MonoBehaviour
             {
                 objRectTransform.offsetMax = new Vector2(objRectTransform.offsetMax.x, value4);
             },
-            -400, maxYTmp, 0.25f);
+            -510f, maxYTmp, 0.25f);
 
         StopCoroutine("LightRotate");
 
@@ -914,9 +914,8 @@ public class StoreModel : MonoBehaviour
         Scenes.ScreenLock(false);
 
         obj.itemObj.transform.SetParent(parentTmp);
-        // The item is returned as the first sibling, which leaves it at child 0 rather than child
-        // 1, where SelectFrameSwitch reads it.
-        obj.itemObj.transform.SetAsFirstSibling();
+        // Back at its own index: above the highlight base, at child 1 where SelectFrameSwitch reads it.
+        obj.itemObj.transform.SetSiblingIndex(siblingTmp);
         View.newItemAnime.groupObj.SetActive(false);
 
         SelectAnimation(obj.self.transform);
@@ -963,20 +962,20 @@ public class StoreModel : MonoBehaviour
 
         yield return WaitFor.s0_1;
 
-        // Session timing stops and usage timing starts for the frame clicked on the tab that was
+        // Session timing stops and usage timing starts for the selected frame of the tab that was
         // last open.
         StopCoroutine("StoreSessionTimer");
 
         switch (nowTag)
         {
             case NowStoreTag.Fruit:
-                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.fruitFrameDataList[clickedNowFrameOrder]);
+                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.fruitFrameDataList[selectedNowFrame]);
                 break;
             case NowStoreTag.Knife:
-                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.knifeFrameDataList[clickedNowFrameOrder]);
+                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.knifeFrameDataList[selectedNowFrame]);
                 break;
             case NowStoreTag.Wall:
-                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.wallFrameDataList[clickedNowFrameOrder]);
+                StartCoroutine("FrameUsedTimer", TechMgr.Datastore.GameDb.wallFrameDataList[selectedNowFrame]);
                 break;
         }
 

@@ -185,6 +185,8 @@ namespace UnityEngine {
 
         public void Pause() { if (playing) paused = true; }
 
+        public void UnPause() { paused = false; }
+
         public void Stop() {
             playing = paused = false;
             time = 0;

@@ -84,6 +84,8 @@ namespace UnityEngine {
 
         public Transform GetChild(int index) { return children[index]; }
 
+        public int GetSiblingIndex() { return parentT is null ? 0 : parentT.children.IndexOf(this); }
+
         public void SetSiblingIndex(int index) {
             if (parentT is null) return;
             List<Transform> list = parentT.children;

@@ -79,6 +79,12 @@ public class MechanicsTests {
         Assert.InRange(speeds[low], -195.4f, -193f);
         Assert.True(speeds.Take(low).Zip(speeds.Skip(1)).All(p => p.First > p.Second));
         Assert.True(speeds.Skip(low).Zip(speeds.Skip(low + 1)).All(p => p.First < p.Second));
+        // Five fails on the stage slow it by 2%: the ramp's max and min are scaled too.
+        string fails = string.Join(",", Enumerable.Range(0, 1000).Select(i => i == 12 ? "{\"failCount\":5}" : "{}"));
+        using var failed = new GameRun(GameRun.Save($"\"nowStageOrder\":12,\"highestStageOrderStay\":12,\"stageDataList\":[{fails}]"));
+        failed.Do("wait 3", "tap", "wait 1");
+        Assert.Equal(-191.1f, (float)failed.GetStatic("GameStatus", "nowRotateMaxSpeed"), 0.01f);
+        Assert.Equal(-78.4f, (float)failed.GetStatic("GameStatus", "nowRotateMinSpeed"), 0.01f);
     }
 
     // Hiding: stuck knives fade out after showingTime and back after hidingTime; with a negative

@@ -37,7 +37,7 @@ public class ShopTests {
     public void FreeCoinVideoPaysItsCoinsUntilTheDailyLimit() {
         // One video left of today's 10 (AdVideoWatchLimitPerDay); the day key is GameModel.Init's.
         DateTime now = DateTime.UtcNow;
-        using var run = AtStage3(",\"todayVideoShowCount\":9,\"videoLimitDateTimeDay\":" + (now.Year * 365 + now.Month * 30 + now.Day));
+        using var run = AtStage3(",\"todayVideoShowCount\":9,\"videoLimitDateTimeDay\":" + (now.Year * 372 + now.Month * 31 + now.Day));
         run.Do("click IapManager.btn", "wait 1", "click IapManager.itemBtnList[0]", "wait 5");
         Assert.Equal(25, run.Int("coins"));
         string said = run.Do("click IapManager.itemBtnList[0]", "wait 1");

@@ -84,6 +84,10 @@ public class StoreTests {
         Assert.Equal(150, db.GetProperty("coinHoldCount").GetInt32());
         Assert.True(db.GetProperty("isSoldFruitFrame")[7].GetBoolean());
         Assert.Equal(7, db.GetProperty("selectedFruitFrame").GetInt32());
+        // After the showcase the item is back above the highlight base, at child 1.
+        run.Do("wait 5");
+        dynamic store = run.GetStatic("GameScene", "storeView");
+        Assert.Equal(0, (int)store.selectBase.transform.GetSiblingIndex());
     }
 
     [Fact]
