@@ -47,7 +47,7 @@ namespace TechMgr
         // Seconds played, by how many store items were affordable (0, 1, 2, 3, 4 or more).
         public List<int> noticeTimer = new List<int> { 0, 0, 0, 0, 0 };
         public int todayVideoShowCount;
-        // The day (year * 365 + month * 30 + day) whose video count todayVideoShowCount holds.
+        // The day (year * 372 + month * 31 + day) whose video count todayVideoShowCount holds.
         public int videoLimitDateTimeDay;
 
         // What the player uses: fruit, knife (type * 3 + colour), wall and background colour.
