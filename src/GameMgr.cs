@@ -313,7 +313,7 @@ public class GameStatus : MonoBehaviour
     /// nowKnifeOrder packs type and colour, three colours per type; e.g. order 7 gives type 2 and
     /// colour 1.
     /// </summary>
-    public static int nowKnifeType { get { return Mathf.FloorToInt(TechMgr.Datastore.GameDb.nowKnifeOrder / 3); } }
+    public static int nowKnifeType { get { return TechMgr.Datastore.GameDb.nowKnifeOrder / 3; } }
     public static int nowKnifeColor { get { return TechMgr.Datastore.GameDb.nowKnifeOrder % 3; } }
 
     private static int _totalLeftKnife;

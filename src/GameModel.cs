@@ -512,7 +512,7 @@ public class GameModel : MonoBehaviour
 	/// </summary>
 	public void SetKnifeShadow(GameObject knife)
 	{
-		newShadow.Add(UnityEngine.Object.Instantiate(view.playerKnifeStaticShadow, view.playerKnifeStaticShadow.transform.parent));
+		newShadow.Add(Instantiate(view.playerKnifeStaticShadow, view.playerKnifeStaticShadow.transform.parent));
 		newShadow[newShadow.Count - 1].transform.rotation = knife.transform.rotation;
 		newShadow[newShadow.Count - 1].transform.position = new Vector3(knife.transform.position.x + 0.08f, knife.transform.position.y - 0.1f, 0f);
 		newShadow[newShadow.Count - 1].transform.SetParent(view.targetGroup.shadowImgGroup.transform);
@@ -523,7 +523,7 @@ public class GameModel : MonoBehaviour
 		foreach (Transform child in view.tempGroup)
 		{
 			LeanTween.cancel(child.gameObject);
-			UnityEngine.Object.Destroy(child.gameObject);
+			Destroy(child.gameObject);
 		}
 	}
 
@@ -946,9 +946,9 @@ public class GameModel : MonoBehaviour
 			{
 				newKnifeList[i].SetActive(true);
 				newShadow[i].SetActive(true);
-				LeanTween.moveLocal(newKnifeList[i].gameObject, new Vector3(newKnifeList[i].transform.localPosition.x / 6f, newKnifeList[i].transform.localPosition.y / 6f, 0f), shotTimeLength).setEase(LeanTweenType.easeInSine);
+				LeanTween.moveLocal(newKnifeList[i], new Vector3(newKnifeList[i].transform.localPosition.x / 6f, newKnifeList[i].transform.localPosition.y / 6f, 0f), shotTimeLength).setEase(LeanTweenType.easeInSine);
 				// Sound and shake fire when each shadow lands.
-				LeanTween.moveLocal(newShadow[i].gameObject, new Vector3(newShadow[i].transform.localPosition.x / 6f, newShadow[i].transform.localPosition.y / 6f, 0f), shotTimeLength).setEase(LeanTweenType.easeInSine).setOnComplete(() =>
+				LeanTween.moveLocal(newShadow[i], new Vector3(newShadow[i].transform.localPosition.x / 6f, newShadow[i].transform.localPosition.y / 6f, 0f), shotTimeLength).setEase(LeanTweenType.easeInSine).setOnComplete(() =>
 				{
 					Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Poke);
 					GameScene.view.ShakeOnce(GameScene.view.targetGroup.imgGroup, 2f, 0.02f);
@@ -1303,13 +1303,13 @@ public class GameModel : MonoBehaviour
 		foreach (Transform child in targetGroup.rotateTransform)
 		{
 			GameObject obj = child.gameObject;
-			UnityEngine.Object.Destroy(obj);
+			Destroy(obj);
 		}
 
 		foreach (Transform child in view.effectTmp.transform)
 		{
 			GameObject obj = child.gameObject;
-			UnityEngine.Object.Destroy(obj);
+			Destroy(obj);
 		}
 
 		foreach (Transform child in view.targetGroup.shadowImgGroup.transform)
@@ -1317,14 +1317,14 @@ public class GameModel : MonoBehaviour
 			GameObject obj = child.gameObject;
 			if (obj.name == "Knife Shadow(Clone)")
 			{
-				UnityEngine.Object.Destroy(obj);
+				Destroy(obj);
 			}
 		}
 		if (GameStatus.nowMission == 0)
 		{
 			foreach (Transform child in GameScene.view.leftKnifeTempGroup)
 			{
-				UnityEngine.Object.Destroy(child.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 		newKnifeList.Clear();
@@ -1396,13 +1396,13 @@ public class GameModel : MonoBehaviour
 				}
 				foreach (Transform child in GameScene.view.leftKnifeTempGroup)
 				{
-					UnityEngine.Object.Destroy(child.gameObject);
+					Destroy(child.gameObject);
 				}
 				leftKnifeObjList.Clear();
 				// One knife object per knife in the mission. Only the first is visible.
 				for (int i = 0; i < GameStatus.totalLeftKnife; i++)
 				{
-					GameObject obj = UnityEngine.Object.Instantiate(GameScene.view.playerKnife, GameScene.view.leftKnifeTempGroup);
+					GameObject obj = Instantiate(GameScene.view.playerKnife, GameScene.view.leftKnifeTempGroup);
 					leftKnifeObjList.Add(obj);
 					if (i != 0)
 					{
@@ -1494,7 +1494,7 @@ public class GameModel : MonoBehaviour
 				break;
 		}
 		targetGroup.shadowImgGroup.transform.rotation = targetGroup.rotateTransform.rotation;
-		targetGroup.imgGroupTransform.transform.rotation = targetGroup.rotateTransform.rotation;
+		targetGroup.imgGroupTransform.rotation = targetGroup.rotateTransform.rotation;
 		if (nowStageOrder <= 1)
 		{
 			TechMgr.Backdoor.EnableKnob();
@@ -1771,7 +1771,7 @@ public class GameModel : MonoBehaviour
 
 		for (int i = 0; i < max; i++)
 		{
-			newKnifeList.Add(UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform));
+			newKnifeList.Add(Instantiate(Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform));
 			if (nowParam.space > 0)
 			{
 				// Angles use integer division. Example: 18 slots gives i*20 degrees.
@@ -1796,7 +1796,7 @@ public class GameModel : MonoBehaviour
 				if (_newCoinCounter < stageDataList[nowStageOrder].coinLeft)
 				{
 					_newCoinCounter++;
-					newCoin.Add(new Coin() { obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin") as GameObject, targetGroup.self.transform) });
+					newCoin.Add(new Coin() { obj = Instantiate(Resources.Load("Prefabs/Coin") as GameObject, targetGroup.self.transform) });
 					newCoin[newCoin.Count - 1]._transform = newCoin[newCoin.Count - 1].obj.transform;
 					switch (coinBase)
 					{
@@ -1841,7 +1841,7 @@ public class GameModel : MonoBehaviour
 	{
 		for (int i = 0; i < max; i++)
 		{
-			newKnifeList.Add(UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform));
+			newKnifeList.Add(Instantiate(Resources.Load("Prefabs/Knife Static/Knife Static " + GameStatus.nowKnifeType.ToString("00") + GameStatus.nowKnifeColor.ToString()) as GameObject, targetGroup.self.transform));
 			if (nowParam.space > 0)
 			{
 				targetGroup.rotateTransform.rotation = Quaternion.Euler(0, 0, i * 360 / maxPlayer);
@@ -1955,7 +1955,7 @@ public class GameModel : MonoBehaviour
 				for (int i = 0; i < 10; i++)
 				{
 					GameView.effectInClone[i]._rectTransform.pivot = _effectInVector2[0];
-					GameView.effectInClone[i]._transform.localPosition = (Vector3)_effectInVector2[1];
+					GameView.effectInClone[i]._transform.localPosition = _effectInVector2[1];
 					GameView.effectInClone[i]._transform.localScale = Vector2.right;
 					LeanTween.scaleY(GameView.effectInClone[i].obj, 1f, _effectTime).setEase(LeanTweenType.easeInSine);
 				}
@@ -2038,7 +2038,7 @@ public class GameModel : MonoBehaviour
 		{
 			foreach (Transform child in GameScene.view.leftKnifeTempGroup)
 			{
-				UnityEngine.Object.Destroy(child.gameObject);
+				Destroy(child.gameObject);
 			}
 			if (GameScene.view.darkModeMask.activeSelf)
 			{
@@ -2078,7 +2078,7 @@ public class GameModel : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(child.gameObject);
+				Destroy(child.gameObject);
 			}
 		}
 
@@ -2348,7 +2348,7 @@ public class GameModel : MonoBehaviour
 				view.handGroup.transform.GetChild(1).gameObject.SetActive(false);
 				view.handGroup.transform.GetChild(2).gameObject.SetActive(false);
 				view.handGroup.transform.GetChild(0).gameObject.SetActive(true);
-				view.handGroup.transform.GetChild(2).transform.localPosition = new Vector3(225f, 0f, 0f);
+				view.handGroup.transform.GetChild(2).localPosition = new Vector3(225f, 0f, 0f);
 				view.handGroup.transform.GetChild(1).transform.localPosition = new Vector3(-225f, 0f, 0f);
 				view.handGroup.SetActive(false);
 				for (int i = 0; i < targetGroup.rotateTransform.childCount; i++)
@@ -2617,7 +2617,7 @@ public class GameModel : MonoBehaviour
 		LeanTween.alpha(view.tutorialGroup.shadowObj.GetComponent<RectTransform>(), 0f, 0.5f);
 		LeanTween.alpha(view.tutorialGroup.effectObj.GetComponent<RectTransform>(), 0f, 0.5f).setOnComplete(() =>
 		{
-			UnityEngine.Object.Destroy(view.tutorialGroup.self);
+			Destroy(view.tutorialGroup.self);
 		});
 	}
 
@@ -2630,16 +2630,16 @@ public class GameModel : MonoBehaviour
 		GameStatus.isSharePhotoShowing = true;
 		view.shareGroup.panel.SetActive(true);
 		Scenes.ScreenLock(true);
-		_fruitCloneObj = UnityEngine.Object.Instantiate(view.targetGroup.self, view.shareGroup.photo.transform);
+		_fruitCloneObj = Instantiate(view.targetGroup.self, view.shareGroup.photo.transform);
 		foreach (Transform child in _fruitCloneObj.transform.GetChild(1).GetChild(0))
 		{
-			UnityEngine.Object.Destroy(child.GetComponent<PolygonCollider2D>());
+			Destroy(child.GetComponent<PolygonCollider2D>());
 		}
 		foreach (Transform child in _fruitCloneObj.transform.GetChild(1).GetChild(0))
 		{
 			if (child.childCount > 1)
 			{
-				UnityEngine.Object.Destroy(child.GetChild(1).GetComponent<PolygonCollider2D>());
+				Destroy(child.GetChild(1).GetComponent<PolygonCollider2D>());
 			}
 		}
 		view.timerText.gameObject.SetActive(false);
@@ -2699,7 +2699,7 @@ public class GameModel : MonoBehaviour
 		LeanTween.cancel(view.shareGroup.photoGroup);
 		view.shareGroup.photoGroup.transform.rotation = Quaternion.identity;
 		canCloseSharePanel = false;
-		UnityEngine.Object.Destroy(_fruitCloneObj);
+		Destroy(_fruitCloneObj);
 		view.shareGroup.panel.SetActive(false);
 		view.targetGroup.self.SetActive(true);
 		view.menuGroup.enterImgObj.SetActive(true);
@@ -2729,8 +2729,8 @@ public class GameModel : MonoBehaviour
 		Vector2 shotPoint = Camera.main.WorldToScreenPoint(GameScene.view.shareGroup.shotPointLBTransform.position);
 		newTex.ReadPixels(new Rect(shotPoint.x, shotPoint.y, (width * sizeFix), (height * sizeFix)), 0, 0);
 		newTex.Apply();
-		Byte[] bytes = newTex.EncodeToPNG();
-		UnityEngine.Object.Destroy(newTex);
+		byte[] bytes = newTex.EncodeToPNG();
+		Destroy(newTex);
 		File.WriteAllBytes(Application.persistentDataPath + "/Screenshot.png", bytes);
 		yield return WaitFor.EndOfFrame;
 		// The share reward is queued on getCoinWaitCount. GetCoin is restarted so the new total is
@@ -2786,7 +2786,7 @@ public class GameModel : MonoBehaviour
 	{
 		Scenes.ScreenLock(true);
 		GameStatus.isRevive = true;
-		base.StopCoroutine("ShowRevivePanel");
+		StopCoroutine("ShowRevivePanel");
 		LeanTween.cancel(view.revivePanel.clock);
 		view.revivePanel.fruit.transform.SetParent(view.revivePanel.clock.transform);
 		view.revivePanel.self.SetActive(false);
@@ -2843,11 +2843,11 @@ public class GameModel : MonoBehaviour
 		// Keeps the knife that stuck first and removes the later one.
 		if (touchPlayer[0].GetComponent<Knife>().knifePokeOrder > touchPlayer[1].GetComponent<Knife>().knifePokeOrder)
 		{
-			UnityEngine.Object.Destroy(touchPlayer[0]);
+			Destroy(touchPlayer[0]);
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(touchPlayer[1]);
+			Destroy(touchPlayer[1]);
 		}
 		view.targetGroup.self.transform.localScale = Vector2.one;
 		targetGroup.self.transform.localPosition = new Vector3(targetGroup.self.transform.localPosition.x, 300f, 0f);
@@ -2915,7 +2915,7 @@ public class GameModel : MonoBehaviour
 		LeanTween.value(view.videoCoinPanel.textObj, (float value) =>
 		{
 			view.videoCoinPanel.textObj.GetComponent<Text>().text = ((int)value).ToString();
-		}, (float)getCoinWaitCount, 0f, 0.5f);
+		}, getCoinWaitCount, 0f, 0.5f);
 		yield return new WaitForSeconds(1f);
 		if (view.wormDialogPanel.self.activeSelf)
 		{
@@ -3081,7 +3081,7 @@ public class GameModel : MonoBehaviour
 		Scenes.ScreenLock(false);
 		GameStatus.isBossRewardShowing = true;
 		GameScene.view.bossRewardGroup.SetActive(true);
-		((Image)GameScene.view.bossRewardGroup.transform.GetComponent<Image>()).color = new Color(0f, 0f, 0f, 239 / 255f);
+		GameScene.view.bossRewardGroup.GetComponent<Image>().color = new Color(0f, 0f, 0f, 239 / 255f);
 		nowBossOrder = -1;
 		for (int i = 0; i < OGTuner.globalParam.BossShowInStageNumList.Count; i++)
 		{
@@ -3117,7 +3117,7 @@ public class GameModel : MonoBehaviour
 		LeanTween.move(GameScene.view.bossRewardItem, GameScene.storeView.enterBtn.transform.position, 0.6f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.scale(GameScene.view.bossRewardItem, new Vector3(0.5f, 0.5f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.alpha(GameScene.view.bossRewardItem.GetComponent<RectTransform>(), 0f, 0.5f).setEase(LeanTweenType.easeInSine);
-		((Image)GameScene.view.bossRewardGroup.transform.GetComponent<Image>()).color = new Color(0f, 0f, 0f, 0f);
+		GameScene.view.bossRewardGroup.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
 		GameScene.view.bossRewardGroup.SetActive(false);
 		Scenes.ScreenLock(true);
 		yield return new WaitForSeconds(0.5f);

@@ -579,13 +579,13 @@ public class GameView : MonoBehaviour
         for (int i = 0; i < targetSetList.Count; i++)
         {
 
-            targetSetList[i].mainObj = Instantiate(targetDefaultObj, targetGroup.imgGroupTransform).gameObject;
+            targetSetList[i].mainObj = Instantiate(targetDefaultObj, targetGroup.imgGroupTransform);
             targetSetList[i].mainObj.GetComponent<SpriteRenderer>().sprite = targetSetList[i].mainSprite;
             targetSetList[i].mainObj.name = targetSetList[i].mainSprite.name;
             targetSetList[i].mainObj.SetActive(i == GameDb.nowFruitOrder);
 
 
-            targetSetList[i].shadowObj = Instantiate(shadowDefaultObj, targetGroup.shadowImgGroup.transform).gameObject;
+            targetSetList[i].shadowObj = Instantiate(shadowDefaultObj, targetGroup.shadowImgGroup.transform);
             if (targetSetList[i].shadowSprite != null)
             {
                 targetSetList[i].shadowObj.GetComponent<SpriteRenderer>().sprite = targetSetList[i].shadowSprite;
@@ -615,7 +615,7 @@ public class GameView : MonoBehaviour
         for (int i = 1; i < wallSetList.Count; i++)
         {
 
-            wallObj.Add(Instantiate(wallDefaultObj, wallCanvasTransform).gameObject);
+            wallObj.Add(Instantiate(wallDefaultObj, wallCanvasTransform));
             wallObj[i].GetComponent<Image>().sprite = wallSetList[i];
             wallObj[i].name = wallSetList[i].name;
             wallObj[i].SetActive(i == GameDb.nowWallOrder);

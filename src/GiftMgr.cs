@@ -318,7 +318,7 @@ public class GiftMgr : MonoBehaviour
         closeBtnObj.SetActive(true);
         gift.SetActive(false);
         giftMask.SetActive(false);
-        fillLineHeadTextOBj.GetComponent<Text>().text = string.Format("{0}/{1} shots", (int)giftKnifePoke, (int)giftPokeGoal);
+        fillLineHeadTextOBj.GetComponent<Text>().text = string.Format("{0}/{1} shots", (int)giftKnifePoke, giftPokeGoal);
         fillLineRectTransform.sizeDelta = new Vector2(0f, 24f);
         LeanTween.scaleY(fillLine, 0.33f, 0.1f);
         cutLineImg.enabled = false;

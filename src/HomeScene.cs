@@ -161,7 +161,7 @@ public class HomeScene : BaseScene
 		LeanTween.alpha(title_Knife.GetComponent<RectTransform>(), 1f, 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.scale(title_Knife, new Vector3(1.2f, 1.2f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
 		{
-			LeanTween.scale(title_Knife, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine).setEase(LeanTweenType.easeInOutSine);
+			LeanTween.scale(title_Knife, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine);
 		});
 
 		yield return new WaitForSeconds(0.1f);
@@ -169,7 +169,7 @@ public class HomeScene : BaseScene
 		LeanTween.alpha(title_Fruit.GetComponent<RectTransform>(), 1f, 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.scale(title_Fruit, new Vector3(1.2f, 1.2f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
 		{
-			LeanTween.scale(title_Fruit, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine).setEase(LeanTweenType.easeInOutSine);
+			LeanTween.scale(title_Fruit, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine);
 		});
 
 		yield return new WaitForSeconds(0.25f);
@@ -177,7 +177,7 @@ public class HomeScene : BaseScene
 		LeanTween.alpha(title_VS.GetComponent<RectTransform>(), 1f, 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.scale(title_VS, new Vector3(1.2f, 1.2f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
 		{
-			LeanTween.scale(title_VS, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine).setEase(LeanTweenType.easeInOutSine);
+			LeanTween.scale(title_VS, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine);
 		});
 
 		// The target grows to 1.6 and settles at 1.3 when the fruit fade completes, both after 0.5
@@ -186,7 +186,7 @@ public class HomeScene : BaseScene
 		LeanTween.scale(melon, new Vector3(1.6f, 1.6f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.alpha(melon.transform.GetChild(0).GetComponent<RectTransform>(), 1f, 0.5f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
 		{
-			LeanTween.scale(melon, new Vector3(1.3f, 1.3f, 1f), 0.2f).setEase(LeanTweenType.easeInOutSine).setEase(LeanTweenType.easeInOutSine);
+			LeanTween.scale(melon, new Vector3(1.3f, 1.3f, 1f), 0.2f).setEase(LeanTweenType.easeInOutSine);
 		});
 
 		// A loop count of -1 makes the hint pulse for as long as the object lives.

@@ -15,7 +15,7 @@ public class KnifeBase : MonoBehaviour {
 	/// </summary>
 	public void InitEffect () {
 		ghostSprites = gameObject.GetComponent<GhostSprites>();
-		effect.groupObj = Instantiate (GameScene.view.effectGroup, transform) as GameObject;
+		effect.groupObj = Instantiate (GameScene.view.effectGroup, transform);
 		Transform upLineTrans = effect.groupObj.transform.GetChild (0);
 		Transform downLineTrans = effect.groupObj.transform.GetChild (1);
 		effect.lineObjArray = new GameObject[] {upLineTrans.GetChild(0).gameObject,

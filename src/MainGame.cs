@@ -209,25 +209,25 @@ public class MainGame : MonoBehaviour
         //************************以下为协程
 
         //反转
-        base.StopCoroutine("RotateReverse");
+        StopCoroutine("RotateReverse");
         if (nowParam.reverseTime != 0)
         {
-            base.StartCoroutine("RotateReverse");
+            StartCoroutine("RotateReverse");
         }
 
         //变速
-        base.StopCoroutine("RotateSpeedSwitch");
+        StopCoroutine("RotateSpeedSwitch");
         if (nowParam.speedSwitchTime != 0)
         {
-            base.StartCoroutine("RotateSpeedSwitch");
+            StartCoroutine("RotateSpeedSwitch");
         }
 
         //计时器
         GameStatus.isTimeUp = false;
-        base.StopCoroutine("Timer");
+        StopCoroutine("Timer");
         if (nowParam.timer != 0)
         {
-            base.StartCoroutine("Timer");
+            StartCoroutine("Timer");
         }
         else
         {
@@ -235,17 +235,17 @@ public class MainGame : MonoBehaviour
         }
 
         //渐隐渐现
-        base.StopCoroutine("ShowHide");
+        StopCoroutine("ShowHide");
         if (nowParam.showingTime != 0)
         {
-            base.StartCoroutine("ShowHide");
+            StartCoroutine("ShowHide");
         }
 
         //额外飞刀
-        base.StopCoroutine("ShotExtraKnife");
+        StopCoroutine("ShotExtraKnife");
         if (nowParam.extraKnifeTime != 0)
         {
-            base.StartCoroutine("ShotExtraKnife");
+            StartCoroutine("ShotExtraKnife");
         }
     }
 
@@ -443,8 +443,8 @@ public class MainGame : MonoBehaviour
         {
             // Restarting this coroutine on every throw blocks the store for 0.2 s after the most
             // recent throw.
-            base.StopCoroutine("CanOpenStoreTimer");
-            base.StartCoroutine("CanOpenStoreTimer");
+            StopCoroutine("CanOpenStoreTimer");
+            StartCoroutine("CanOpenStoreTimer");
 
             GameStatus.nowKnifeLeft--;
 
@@ -605,8 +605,8 @@ public class MainGame : MonoBehaviour
         // keeps it visible.
         if (nowParam.reverseTime != 0 && nowParam.reverseTime != nowParam.speedSwitchTime)
         {
-            clockGroup.speedObj2.gameObject.SetActive(true);
-            clockGroup.speedBaseObj2.gameObject.SetActive(true);
+            clockGroup.speedObj2.SetActive(true);
+            clockGroup.speedBaseObj2.SetActive(true);
             clockGroup.speedObj2Img.fillClockwise = !GameStatus.startInCW;
             clockGroup.speedObj2Img2.fillClockwise = !GameStatus.startInCW;
             if (!GameStatus.isRevive)
@@ -618,8 +618,8 @@ public class MainGame : MonoBehaviour
         {
             if (nowParam.reverseTime == 0)
             {
-                clockGroup.speedObj.gameObject.SetActive(true);
-                clockGroup.speedBaseObj.gameObject.SetActive(true);
+                clockGroup.speedObj.SetActive(true);
+                clockGroup.speedBaseObj.SetActive(true);
                 clockGroup.speedObj1Img.fillClockwise = !GameStatus.startInCW;
                 clockGroup.speedObj1Img2.fillClockwise = !GameStatus.startInCW;
             }

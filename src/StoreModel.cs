@@ -547,8 +547,8 @@ public class StoreModel : MonoBehaviour
                         }
                         else
                         {
-                            View.newTag.transform.position = new Vector3(3.5f * ((float)Screen.width / ((float)Screen.height / GameStatus.canvasDefaultHeight)) / GameStatus.canvasDefaultWidth, newTagPos.y, 0f);
-                            View.newTagShadow.transform.position = new Vector3(3.5f * ((float)Screen.width / ((float)Screen.height / GameStatus.canvasDefaultHeight)) / GameStatus.canvasDefaultWidth, newTagShadowPos.y, 0f);
+                            View.newTag.transform.position = new Vector3(3.5f * (Screen.width / (Screen.height / GameStatus.canvasDefaultHeight)) / GameStatus.canvasDefaultWidth, newTagPos.y, 0f);
+                            View.newTagShadow.transform.position = new Vector3(3.5f * (Screen.width / (Screen.height / GameStatus.canvasDefaultHeight)) / GameStatus.canvasDefaultWidth, newTagShadowPos.y, 0f);
 
                             View.newTag.SetActive(true);
                             View.newTagShadow.SetActive(true);
@@ -709,7 +709,7 @@ public class StoreModel : MonoBehaviour
             }
         }
 
-        View.reminderItem = Instantiate(View.knifeFrameList[OGTuner.globalParam.newKnifeReminderShowKnifeOrder[TechMgr.Datastore.GameDb.reminderShowCount]].itemObj, View.reminder.itemBoxObj.transform).gameObject;
+        View.reminderItem = Instantiate(View.knifeFrameList[OGTuner.globalParam.newKnifeReminderShowKnifeOrder[TechMgr.Datastore.GameDb.reminderShowCount]].itemObj, View.reminder.itemBoxObj.transform);
         View.reminderItem.GetComponent<RectTransform>().offsetMin = Vector2.zero;
         View.reminderItem.GetComponent<RectTransform>().offsetMax = Vector2.zero;
         // The copy gets the default material so it never shows the locked look that the source

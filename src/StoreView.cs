@@ -333,7 +333,7 @@ public class StoreView : MonoBehaviour
             if (i != 0)
             {
                 SetFrame01(i);            
-                fruitFrameList[i].itemObj = Instantiate(fruitItemDefaultObj,fruitFrameList[i].self.transform).gameObject;
+                fruitFrameList[i].itemObj = Instantiate(fruitItemDefaultObj,fruitFrameList[i].self.transform);
                 // targetSetList is zero-based while frames start at 1, hence i - 1.
                 fruitFrameList[i].itemObj.transform.GetChild(1).GetComponent<Image>().sprite = GameScene.view.targetSetList[i - 1].mainSprite;
                 fruitFrameList[i].itemObj.transform.GetChild(1).name = GameScene.view.targetSetList[i - 1].mainSprite.name;
@@ -364,7 +364,7 @@ public class StoreView : MonoBehaviour
             if (i != 0)
             {
                 SetFrame01(i);            
-                knifeFrameList[i].itemObj = Instantiate(knifeItemDefaultObj, knifeFrameList[i].self.transform).gameObject;
+                knifeFrameList[i].itemObj = Instantiate(knifeItemDefaultObj, knifeFrameList[i].self.transform);
                 knifeFrameList[i].itemObj.transform.GetChild(1).GetComponent<Image>().sprite =
                     GameScene.view.knifeSetList[setOrder].color[colorOrder].GetComponent<SpriteRenderer>().sprite;
                 knifeFrameList[i].itemObj.transform.GetChild(1).name = knifeFrameList[i].sku;
@@ -394,7 +394,7 @@ public class StoreView : MonoBehaviour
             if (i != 0)
             {
                 SetFrame01(i);            
-                wallFrameList[i].itemObj = Instantiate(wallItemDefaultObj, wallFrameList[i].self.transform).gameObject;
+                wallFrameList[i].itemObj = Instantiate(wallItemDefaultObj, wallFrameList[i].self.transform);
                 wallFrameList[i].itemObj.GetComponent<Image>().sprite = wallItemSetList[i - 1];
                 wallFrameList[i].itemObj.name = wallItemSetList[i - 1].name;
                 wallFrameList[i].itemObj.transform.SetAsFirstSibling();
@@ -630,7 +630,7 @@ public class StoreView : MonoBehaviour
     private void SetNewFrameBox(int i)
     {
         if (i == 0) return;
-        GameObject newObj = Instantiate(frameBoxDefaultObj, nowPanelTransform).gameObject;
+        GameObject newObj = Instantiate(frameBoxDefaultObj, nowPanelTransform);
         newObj.name = "Frame " + i.ToString();
     }
 

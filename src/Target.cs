@@ -112,10 +112,10 @@ public class Target : MonoBehaviour {
         knife.GetComponent<Knife>().knifePokeOrder = GameStatus.nowKnifePoked;
         // Parenting the knife to the rotating group makes it turn with the target.
         knife.transform.SetParent(GameScene.view.targetGroup.rotateTransform);
-        knife.gameObject.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
-        knife.gameObject.GetComponent<PolygonCollider2D>().isTrigger = true;
-        knife.gameObject.name = "Player Static";
-        knife.gameObject.tag = "Player";
+        knife.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
+        knife.GetComponent<PolygonCollider2D>().isTrigger = true;
+        knife.name = "Player Static";
+        knife.tag = "Player";
 
         GameScene.model.SetKnifeShadow(knife);
 
