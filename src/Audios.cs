@@ -227,8 +227,7 @@ public class Audios : MonoBehaviour
     {
         for (int i = 1; i < AudioSources.Length; i++)
         {
-            AudioSource audioSource = AudioSources[i];
-            audioSource.Stop();
+            AudioSources[i].Stop();
         }
     }
 
@@ -236,8 +235,7 @@ public class Audios : MonoBehaviour
     {
         for (int i = 0; i < AudioSources.Length; i++)
         {
-            AudioSource audioSource = AudioSources[i];
-            audioSource.Pause();
+            AudioSources[i].Pause();
         }
     }
 
@@ -248,8 +246,7 @@ public class Audios : MonoBehaviour
     {
         for (int i = 0; i < AudioSources.Length; i++)
         {
-            AudioSource audioSource = AudioSources[i];
-            audioSource.UnPause();
+            AudioSources[i].UnPause();
         }
     }
 
@@ -257,8 +254,7 @@ public class Audios : MonoBehaviour
     {
         for (int i = 0; i < AudioSources.Length; i++)
         {
-            AudioSource audioSource = AudioSources[i];
-            audioSource.Stop();
+            AudioSources[i].Stop();
         }
     }
 
@@ -298,14 +294,12 @@ public class Audios : MonoBehaviour
         if (isEnabled)
         {
             m_bgmEnabled = true;
-            AudioSource audioSource = AudioSources[0];
-            audioSource.Play();
+            AudioSources[0].Play();
         }
         else
         {
             m_bgmEnabled = false;
-            AudioSource audioSource = AudioSources[0];
-            audioSource.Stop();
+            AudioSources[0].Stop();
         }
     }
 
@@ -320,8 +314,7 @@ public class Audios : MonoBehaviour
             m_sfxEnabled = false;
             for (int i = 1; i < AudioSources.Length; i++)
             {
-                AudioSource audioSource = AudioSources[i];
-                audioSource.Stop();
+                AudioSources[i].Stop();
             }
         }
     }

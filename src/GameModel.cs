@@ -1171,12 +1171,7 @@ public class GameModel : MonoBehaviour
 					}
 					else if (!TechMgr.Datastore.GameDb.isAlreadyRateUs && TechMgr.Datastore.GameDb.highestStageOrderStay > 14)
 					{
-						var tempList = new List<int>();
-						foreach (var i in OGTechUtil.ConvertStringtoIntArray(TechMgr.Remote.Config.OGRateUsShowInAppTimeMinuteList))
-						{
-							tempList.Add(i);
-						}
-						TechMgr.RateUs.ShowRateUsIfConditionOk(tempList);
+						TechMgr.RateUs.ShowRateUsIfConditionOk(new List<int>(OGTechUtil.ConvertStringtoIntArray(TechMgr.Remote.Config.OGRateUsShowInAppTimeMinuteList)));
 						yield return new WaitUntil(() => { return !GameStatus.isRateUsShowing; });
 					}
 					//show store as default
@@ -1302,14 +1297,12 @@ public class GameModel : MonoBehaviour
 		// Clears knives, coins and effects from the last stage before new ones are placed.
 		foreach (Transform child in targetGroup.rotateTransform)
 		{
-			GameObject obj = child.gameObject;
-			Destroy(obj);
+			Destroy(child.gameObject);
 		}
 
 		foreach (Transform child in view.effectTmp.transform)
 		{
-			GameObject obj = child.gameObject;
-			Destroy(obj);
+			Destroy(child.gameObject);
 		}
 
 		foreach (Transform child in view.targetGroup.shadowImgGroup.transform)

@@ -78,8 +78,7 @@ public class IapManager : MonoBehaviour {
 			});
 			// Each opening adds a session record. OnItemBtnDown case 0 writes to the last entry,
 			// so a record must exist before that button can be tapped.
-			List <IapSession> tmpList = TechMgr.Datastore.GameDb.iapSessionList;
-			tmpList.Add(new IapSession {openOnStageNum = GameScene.model.nowStageOrder,
+			TechMgr.Datastore.GameDb.iapSessionList.Add(new IapSession {openOnStageNum = GameScene.model.nowStageOrder,
 										openOnHoldCoin = GameScene.model.coinHoldCount,
 										itemPurchaseList = new List<bool>{false, false, false, false}});
 			GameScene.view.coinText.color = Color.white;

@@ -849,11 +849,6 @@ public class StoreModel : MonoBehaviour
         Vector2 minV = objRectTransform.offsetMin;
         Vector2 maxV = objRectTransform.offsetMax;
 
-        float minXTmp = minV.x;
-        float minYTmp = minV.y;
-        float maxXTmp = maxV.x;
-        float maxYTmp = maxV.y;
-
         objRectTransform.offsetMin = new Vector2(300f, 600f);
         objRectTransform.offsetMax = new Vector2(-300f, -510f);
 
@@ -875,29 +870,29 @@ public class StoreModel : MonoBehaviour
         Scenes.ScreenLock(true);
 
         LeanTween.value(obj.itemObj,
-            (float value1) =>
+            (float value) =>
             {
-                objRectTransform.offsetMin = new Vector2(value1, objRectTransform.offsetMin.y);
+                objRectTransform.offsetMin = new Vector2(value, objRectTransform.offsetMin.y);
             },
-            300f, minXTmp, 0.25f);
+            300f, minV.x, 0.25f);
         LeanTween.value(obj.itemObj,
-            (float value2) =>
+            (float value) =>
             {
-                objRectTransform.offsetMax = new Vector2(value2, objRectTransform.offsetMax.y);
+                objRectTransform.offsetMax = new Vector2(value, objRectTransform.offsetMax.y);
             },
-            -300f, maxXTmp, 0.25f);
+            -300f, maxV.x, 0.25f);
         LeanTween.value(obj.itemObj,
-            (float value3) =>
+            (float value) =>
             {
-                objRectTransform.offsetMin = new Vector2(objRectTransform.offsetMin.x, value3);
+                objRectTransform.offsetMin = new Vector2(objRectTransform.offsetMin.x, value);
             },
-            600, minYTmp, 0.25f);
+            600, minV.y, 0.25f);
         LeanTween.value(obj.itemObj,
-            (float value4) =>
+            (float value) =>
             {
-                objRectTransform.offsetMax = new Vector2(objRectTransform.offsetMax.x, value4);
+                objRectTransform.offsetMax = new Vector2(objRectTransform.offsetMax.x, value);
             },
-            -510f, maxYTmp, 0.25f);
+            -510f, maxV.y, 0.25f);
 
         StopCoroutine("LightRotate");
 

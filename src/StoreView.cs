@@ -529,11 +529,9 @@ public class StoreView : MonoBehaviour
     /// </summary>
     private void SetFrame01(int i)
     {
-        // A local copy gives the click handler a fixed value for this frame.
-        int triggerInt = i;
         nowPanelTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(() =>
         {
-            Ctrl.OnFrameDown(triggerInt);
+            Ctrl.OnFrameDown(i);
         });
         Model.nowFrameList[i].self = nowPanelTransform.GetChild(i).gameObject;
         Model.nowFrameList[i].sku = nowItemList[i].sku;
