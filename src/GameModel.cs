@@ -353,7 +353,7 @@ public class GameModel : MonoBehaviour
 	}
 
 	WaitWhile waitWhilePause = new WaitWhile(() => { return GameStatus.isPause; });
-	Vector2 _closeObjVector3 = new Vector3(0, 300);
+	Vector2 _closeObjLPos = new Vector2(0, 300);
 
 	WaitUntil waitUntilMenuNotShowing = new WaitUntil(() => { return !GameStatus.isMenuShowing; });
 
@@ -403,7 +403,7 @@ public class GameModel : MonoBehaviour
 			}
 		}
 
-		view.closeObj.transform.localPosition = new Vector3(0, 300);
+		view.closeObj.transform.localPosition = _closeObjLPos;
 		view.closeObj.transform.localScale = Vector3.zero;
 		GameStatus.nowBgColorOrder = TechMgr.Datastore.GameDb.nowBgColorOrder;
 		if (TechMgr.Datastore.GameDb.highestStageOrderStay >= 1 && GameStatus.enableStore == true)
@@ -1064,7 +1064,7 @@ public class GameModel : MonoBehaviour
 		targetGroup.self.transform.localScale = Vector2.one;
 		clockGroup.rotateImg.fillAmount = 0;
 		clockGroup.speedObj1Img.fillAmount = 0;
-		view.closeObj.transform.localPosition = _closeObjVector3;
+		view.closeObj.transform.localPosition = _closeObjLPos;
 		view.closeObj.transform.localScale = Vector3.zero;
 
 		TechMgr.Datastore.GameDb.nowBgColorOrder = GameStatus.nowBgColorOrder;
@@ -1546,7 +1546,7 @@ public class GameModel : MonoBehaviour
 			{
 				targetGroup.self.transform.localPosition = new Vector2(targetGroup.self.transform.localPosition.x + ((Screen.width / (Screen.height / GameStatus.canvasDefaultHeight)) * 2), targetGroup.self.transform.localPosition.y);
 				LeanTween.moveLocalX(targetGroup.self, 0f, 0.3f).setEase(LeanTweenType.easeOutCubic);
-				yield return new WaitForSeconds(0.3f);
+				yield return WaitFor.s0_3;
 			}
 		}
 		else
@@ -2284,7 +2284,7 @@ public class GameModel : MonoBehaviour
 		view.introGroup.titleObj.GetComponent<Text>().text = OGTuner.globalParam.introStrList[(int)introType];
 		view.introGroup.okButton.transform.localScale = Vector3.one;
 		LeanTween.scale(view.introGroup.okButton, new Vector3(1.1f, 1.1f, 1f), 0.5f).setEase(LeanTweenType.easeInOutSine).setLoopPingPong();
-		yield return new WaitForSeconds(0.3f);
+		yield return WaitFor.s0_3;
 		LeanTween.scale(view.introGroup.tag, new Vector3(1.2f, 1.2f, 1f), 0.3f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
 		{
 			LeanTween.scale(view.introGroup.tag, Vector3.one, 0.3f).setEase(LeanTweenType.easeOutSine);
@@ -2296,7 +2296,7 @@ public class GameModel : MonoBehaviour
 		yield return new WaitUntil(() => { return GameStatus.canSkipIntro; });
 		GameStatus.stayInScene = StayInScene.Null;
 		LeanTween.moveLocalX(view.introGroup.self, -1440f, 0.3f).setEase(LeanTweenType.easeInCubic);
-		yield return new WaitForSeconds(0.3f);
+		yield return WaitFor.s0_3;
 		LeanTween.cancel(view.introGroup.okButton);
 		GameStatus.isIntroShowing = false;
 		GameStatus.canSkipIntro = false;
@@ -2527,14 +2527,14 @@ public class GameModel : MonoBehaviour
 		}
 		foreach (Coin coin in newCoin)
 		{
-			yield return new WaitForSeconds(0.2f);
+			yield return WaitFor.s0_2;
 			LeanTween.moveLocal(coin.obj, coin._position, 0.6f).setEase(LeanTweenType.easeInOutQuad);
 			Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.CoinSet);
 			LeanTween.scale(coin.obj, new Vector3(coinSize, coinSize, 1f), 0.6f).setEase(LeanTweenType.easeInCubic);
 		}
 		yield return new WaitForSeconds(0.5f);
 		view.playerKnife.transform.parent.gameObject.SetActive(true);
-		yield return new WaitForSeconds(0.1f);
+		yield return WaitFor.s0_1;
 		view.leftCountText.gameObject.SetActive(true);
 		isScaleCoins = false;
 	}
@@ -2666,7 +2666,7 @@ public class GameModel : MonoBehaviour
 		}
 		GameScene.view.menuGroup.self.SetActive(false);
 		view.shareGroup.photo.transform.localScale = new Vector3(0.9f, 0.9f, 0f);
-		view.shareGroup.photo.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		view.shareGroup.photo.transform.eulerAngles = Vector3.zero;
 		view.shareGroup.photoGroup.transform.eulerAngles = new Vector3(0f, 0f, -45f);
 		yield return new WaitForSeconds(0.5f);
 		LeanTween.rotateLocal(view.shareGroup.photoGroup, Vector3.zero, 0.25f).setEase(LeanTweenType.easeOutCubic).setOnComplete(() =>
@@ -2731,7 +2731,7 @@ public class GameModel : MonoBehaviour
 		getCoinWaitCount += OGTuner.globalParam.ShareRewardCoins;
 		StopCoroutine("GetCoin");
 		StartCoroutine("GetCoin", false);
-		yield return new WaitForSeconds(1f);
+		yield return WaitFor.s1;
 		TechMgr.NativeHelper.ShareCustomImage("I just passed the riskiest level in #KnifeVSFruit!\nTry beat me now!", OGPlatform.IsAndroid ? TechMgr.Remote.Config.ShareLink_Android : TechMgr.Remote.Config.ShareLink_iOS, Application.persistentDataPath + "/Screenshot.png");
 		TechMgr.Datastore.GameDb.shareSessionList[TechMgr.Datastore.GameDb.shareSessionList.Count - 1].response = true;
 		yield return WaitFor.EndOfFrame;
@@ -2880,7 +2880,7 @@ public class GameModel : MonoBehaviour
 				LeanTween.scale(view.videoCoinPanel.coinList[animationOrder++], new Vector3(0.4f, 0.4f, 1f), 0.1f).setEase(LeanTweenType.easeInSine);
 				Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.CoinPlace);
 			});
-			yield return new WaitForSeconds(0.05f);
+			yield return WaitFor.s0_05;
 		}
 		getCoinWaitCount += freeCoin;
 		view.videoCoinPanel.textObj.GetComponent<Text>().text = getCoinWaitCount.ToString();
@@ -2903,13 +2903,13 @@ public class GameModel : MonoBehaviour
 					StartCoroutine("GetCoin", false);
 				}
 			});
-			yield return new WaitForSeconds(0.01f);
+			yield return WaitFor.s0_01;
 		}
 		LeanTween.value(view.videoCoinPanel.textObj, (float value) =>
 		{
 			view.videoCoinPanel.textObj.GetComponent<Text>().text = ((int)value).ToString();
 		}, getCoinWaitCount, 0f, 0.5f);
-		yield return new WaitForSeconds(1f);
+		yield return WaitFor.s1;
 		if (view.wormDialogPanel.self.activeSelf)
 		{
 			GameStatus.canEndWormAnimation = true;
@@ -3054,12 +3054,12 @@ public class GameModel : MonoBehaviour
 			{
 				view.revivePanel.fruit.transform.SetParent(view.revivePanel.mask[i].transform);
 				Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.EatFruit);
-				yield return new WaitForSeconds(0.1f);
+				yield return WaitFor.s0_1;
 			}
 		}
 		view.revivePanel.fruit.transform.SetParent(view.revivePanel.clock.transform);
 		view.revivePanel.fruit.SetActive(false);
-		yield return new WaitForSeconds(1f);
+		yield return WaitFor.s1;
 		LeanTween.cancel(view.revivePanel.clock);
 		view.revivePanel.self.SetActive(false);
 		Scenes.ScreenLock(false);

@@ -206,7 +206,7 @@ public class GiftMgr : MonoBehaviour
         else
         {
             if(giftBarAddCount > 0)
-                yield return new WaitForSeconds(0.1f);
+                yield return WaitFor.s0_1;
             StartCoroutine("CutAnimation");
         }
     }
@@ -267,7 +267,7 @@ public class GiftMgr : MonoBehaviour
         GameScene.storeView.enterBtn.SetActive(false);
         GameScene.iapManager.canOpenPanel = false;
         LeanTween.scaleY(fillLine, 1f, 0.1f);
-        yield return new WaitForSeconds(0.1f);
+        yield return WaitFor.s0_1;
         fillLine.SetActive(false);
         cutLineImg.enabled = true;
 

@@ -34,8 +34,6 @@ public class HomeScene : BaseScene
 	float tmpY;
 	float tmpY2;
 
-	WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame();
-
 	/// <summary>
 	/// Starts at 50 so a tap with no drag still gives a positive direction. StartGame then spins
 	/// the target counterclockwise by 1000 + 250 degrees.
@@ -154,7 +152,7 @@ public class HomeScene : BaseScene
 		
 		// Waiting a frame lets the scene finish layout before the tweens read positions and
 		// scales.
-		yield return waitForEndOfFrame;
+		yield return WaitFor.EndOfFrame;
 
 		yield return new WaitForSeconds(0.25f);
 
@@ -164,7 +162,7 @@ public class HomeScene : BaseScene
 			LeanTween.scale(title_Knife, Vector3.one, 0.2f).setEase(LeanTweenType.easeInOutSine);
 		});
 
-		yield return new WaitForSeconds(0.1f);
+		yield return WaitFor.s0_1;
 
 		LeanTween.alpha(title_Fruit.GetComponent<RectTransform>(), 1f, 0.5f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.scale(title_Fruit, new Vector3(1.2f, 1.2f, 1f), 0.5f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
@@ -233,7 +231,7 @@ public class HomeScene : BaseScene
 			LeanTween.moveX(handShadow, handShadowV3.x - 5f, 0.5f).setEase(LeanTweenType.easeInQuad);
 			LeanTween.moveY(handShadow, handShadowV3.y - 5f, 0.5f).setEase(LeanTweenType.easeOutQuad);
 
-			yield return new WaitForSeconds(1f);
+			yield return WaitFor.s1;
 		}
 	}
 

@@ -530,7 +530,7 @@ public class MainGame : MonoBehaviour
     private IEnumerator CanOpenStoreTimer()
     {
         GameStatus.canOpenStore = false;
-        yield return new WaitForSeconds(0.2f);
+        yield return WaitFor.s0_2;
         GameStatus.canOpenStore = true;
     }
 

@@ -799,7 +799,7 @@ public class StoreModel : MonoBehaviour
     {
         View.newTag.transform.localPosition = View.newTagShadow.transform.localPosition - new Vector3(10, -40, 0f);
 
-        yield return new WaitForSeconds(1f);
+        yield return WaitFor.s1;
 
         View.newTag.SetActive(true);
         View.newTagShadow.SetActive(true);
