@@ -118,10 +118,10 @@ public class GameModel : MonoBehaviour
 		set
 		{
 			view.coinText.text = value.ToString();
-			int nc = NoticeCount(value);
+			int newNoticeCount = NoticeCount(value);
 			// The notice is hidden when nothing is affordable or when the fruit, knife and wall
 			// holdings have all reached these counts.
-			if(nc < 1 || 
+			if(newNoticeCount < 1 || 
 				(TechMgr.Datastore.GameDb.holdFruitCount >= 14
 				 && TechMgr.Datastore.GameDb.holdKnifeCount >= 30
 				 && TechMgr.Datastore.GameDb.holdWallCount >= 15))
@@ -136,7 +136,7 @@ public class GameModel : MonoBehaviour
 				// One digit fits the square badge and two or more need the wide one. noticeCount
 				// is only compared for changes, so the text is refreshed only when the count
 				// moves.
-				if (nc < 10)
+				if (newNoticeCount < 10)
 				{
 					GameScene.storeView.noticeRT.sizeDelta = _noticeSize1;
 				}
@@ -145,9 +145,9 @@ public class GameModel : MonoBehaviour
 					GameScene.storeView.noticeRT.sizeDelta = _noticeSize2;
 				}
 				GameScene.storeView.noticeShadowRT.sizeDelta = GameScene.storeView.noticeRT.sizeDelta;
-				if (noticeCount != nc)
+				if (noticeCount != newNoticeCount)
 				{
-					noticeCount = nc;
+					noticeCount = newNoticeCount;
 					// This runs before the new value is stored further down, so GameDb still holds
 					// the old balance here. The bounce plays only when coins went up, not when
 					// they were spent.
@@ -577,13 +577,13 @@ public class GameModel : MonoBehaviour
 		//Set TextNumbers on panel
 		for (int i = 1; i < view.stageNumObjList.Count; i++)
 		{
-			int offset = i + nowStageOrder - 4;
+			int stageNum = i + nowStageOrder - 4;
 			// Numbers of 0 or less would lie before stage 1, so those slots are hidden.
-			if (offset > 0)
+			if (stageNum > 0)
 			{
 				view.stageNumObjList[i].transform.localPosition = view.stageNumLPosList[i];
 				view.stageNumObjList[i].SetActive(true);
-				view.stageNumTextList[i].GetComponent<Text>().text = offset.ToString();
+				view.stageNumTextList[i].GetComponent<Text>().text = stageNum.ToString();
 				if (i == 4)
 				{
 					view.stageNumObjList[i].transform.localScale = Vector3.one;
@@ -623,7 +623,7 @@ public class GameModel : MonoBehaviour
 			// shows the boss marker.
 			foreach (var bossStage in OGTuner.globalParam.BossShowInStageNumList)
 			{
-				if (bossStage == offset)
+				if (bossStage == stageNum)
 				{
 					view.stageNumObjList[i].GetComponent<Image>().enabled = true;
 					break;
@@ -2176,9 +2176,9 @@ public class GameModel : MonoBehaviour
 		TechMgr.Datastore.GameDb.nowKnifeOrder = newOrder;
 		foreach (GameView.KnifeSet set in knifeSetList)
 		{
-			foreach (GameObject group in set.color)
+			foreach (GameObject colorObj in set.color)
 			{
-				group.SetActive(false);
+				colorObj.SetActive(false);
 			}
 			set.group.SetActive(false);
 		}
@@ -2515,14 +2515,14 @@ public class GameModel : MonoBehaviour
 	{
 		isScaleCoins = true;
 		float newY = -5f;
-		foreach (Coin coinbf in newCoin)
+		foreach (Coin coin in newCoin)
 		{
-			coinbf.obj.SetActive(true);
-			coinbf._position = coinbf._transform.localPosition;
+			coin.obj.SetActive(true);
+			coin._position = coin._transform.localPosition;
 
-			coinbf._transform.position = new Vector3(0f, newY, 0f);
-			coinbf._transform.localScale = new Vector3(coinSize * 5, coinSize * 5, 0.5f);
-			coinbf._transform.eulerAngles = Vector3.zero;
+			coin._transform.position = new Vector3(0f, newY, 0f);
+			coin._transform.localScale = new Vector3(coinSize * 5, coinSize * 5, 0.5f);
+			coin._transform.eulerAngles = Vector3.zero;
 			newY -= 2.2f;
 		}
 		foreach (Coin coin in newCoin)

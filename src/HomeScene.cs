@@ -31,8 +31,8 @@ public class HomeScene : BaseScene
 	/// newPos is a world position under the pointer. firstPos is not used in this file.
 	/// </summary>
 	Vector3 firstPos, newPos;
-	float tmpY;
-	float tmpY2;
+	float stageTextY;
+	float stageNumberY;
 
 	/// <summary>
 	/// Starts at 50 so a tap with no drag still gives a positive direction. StartGame then spins
@@ -321,17 +321,17 @@ public class HomeScene : BaseScene
 		LeanTween.alpha(tapPanel.GetComponent<RectTransform>(), 0f, 0.5f);
 		// Stage labels are placed 500 units above their resting height and later tweened back down
 		// to the saved values.
-		tmpY = GameScene.view.stageTextObj.transform.localPosition.y;
-		tmpY2 = GameScene.view.stageNumber.transform.localPosition.y;
-		GameScene.view.stageTextObj.transform.localPosition = new Vector3(0f, tmpY + 500f, 0f);
-		GameScene.view.stageNumber.transform.localPosition = new Vector3(0f, tmpY2 + 500f, 0f);
+		stageTextY = GameScene.view.stageTextObj.transform.localPosition.y;
+		stageNumberY = GameScene.view.stageNumber.transform.localPosition.y;
+		GameScene.view.stageTextObj.transform.localPosition = new Vector3(0f, stageTextY + 500f, 0f);
+		GameScene.view.stageNumber.transform.localPosition = new Vector3(0f, stageNumberY + 500f, 0f);
 		LeanTween.alpha(melon.GetComponent<RectTransform>(), 0f, 0.5f);
 		LeanTween.alpha(melon.transform.GetChild(0).GetComponent<RectTransform>(), 0f, 0.5f);
 
 		yield return new WaitForSeconds(0.5f);
 
-		LeanTween.moveLocalY(GameScene.view.stageTextObj, tmpY, 0.4f).setEase(LeanTweenType.easeOutSine);
-		LeanTween.moveLocalY(GameScene.view.stageNumber, tmpY2, 0.4f).setEase(LeanTweenType.easeOutSine);
+		LeanTween.moveLocalY(GameScene.view.stageTextObj, stageTextY, 0.4f).setEase(LeanTweenType.easeOutSine);
+		LeanTween.moveLocalY(GameScene.view.stageNumber, stageNumberY, 0.4f).setEase(LeanTweenType.easeOutSine);
 
         // This position is saved before ShotStaticKnifeWhenEnterStage runs and written back 0.5 s
         // later, so the target ends where it started.

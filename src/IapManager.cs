@@ -42,8 +42,8 @@ public class IapManager : MonoBehaviour {
 		videoItemList[3].GetComponent<Text>().text = (OGTuner.globalParam.VideoRewardCoins % 10).ToString();
 		// Rest positions are captured once so each opening can undo any bob offset left over from
 		// FreeCoinAnimation.
-		foreach (GameObject i in videoItemList) {
-			videoItemLPosList.Add(i.transform.localPosition);
+		foreach (GameObject videoItem in videoItemList) {
+			videoItemLPosList.Add(videoItem.transform.localPosition);
 		}
 	}
 	//Down listener on open button

@@ -6,7 +6,7 @@ using UnityEngine;
 public class MainGame : MonoBehaviour
 {
     private int _timeCount;
-    private float rotateSpeedCount;
+    private float rotateSpeedStep;
     private int extraKnifeLeft;
 
     public List<GameObject> leanTweenObjList = new List<GameObject>();
@@ -20,7 +20,7 @@ public class MainGame : MonoBehaviour
     /// <summary>
     /// 记录下一关卡按钮的输入位置
     /// </summary>
-    private Vector3 nextFruitBtnTmpV3 = Vector3.zero;
+    private Vector3 nextFruitBtnStartPos = Vector3.zero;
 
     /// <summary>
     /// 当前关卡参数
@@ -205,7 +205,7 @@ public class MainGame : MonoBehaviour
         // Per-frame step for the ramp in Update: 1% of the summed speed magnitudes divided by 8.
         // For example, with rotateSpeedMin 100 and rotateSpeedMax 300 the step is 0.01 * 400 / 8 =
         // 0.5 per frame, so the ramp speed depends on frame rate.
-        rotateSpeedCount = 0.01f * (Math.Abs(nowParam.rotateSpeedMax) + Math.Abs(nowParam.rotateSpeedMin)) / 8f;
+        rotateSpeedStep = 0.01f * (Math.Abs(nowParam.rotateSpeedMax) + Math.Abs(nowParam.rotateSpeedMin)) / 8f;
         //************************以下为协程
 
         //反转
@@ -356,7 +356,7 @@ public class MainGame : MonoBehaviour
                     if (!GameStatus.startInCW)
                         if (nowRotateSpeed < maxRotateSpeed)
                         {
-                            nowRotateSpeed += rotateSpeedCount;
+                            nowRotateSpeed += rotateSpeedStep;
                         }
                         else
                         {
@@ -364,7 +364,7 @@ public class MainGame : MonoBehaviour
                         }
                     else if (nowRotateSpeed > maxRotateSpeed)
                     {
-                        nowRotateSpeed -= rotateSpeedCount;
+                        nowRotateSpeed -= rotateSpeedStep;
                     }
                     else
                     {
@@ -376,7 +376,7 @@ public class MainGame : MonoBehaviour
                     if (!GameStatus.startInCW)
                         if (nowRotateSpeed > -minRotateSpeed)
                         {
-                            nowRotateSpeed -= rotateSpeedCount;
+                            nowRotateSpeed -= rotateSpeedStep;
                         }
                         else
                         {
@@ -385,7 +385,7 @@ public class MainGame : MonoBehaviour
                     else
                     if (nowRotateSpeed < -minRotateSpeed)
                     {
-                        nowRotateSpeed += rotateSpeedCount;
+                        nowRotateSpeed += rotateSpeedStep;
                     }
                     else
                     {
@@ -808,13 +808,13 @@ public class MainGame : MonoBehaviour
         GameScene.view.nextFruitBtn.SetActive(true);
         GameScene.view.nextFruitBtnMask.SetActive(true);
         //记录下一关卡按钮的输入位置并使得每次显示的位置不变
-        if (nextFruitBtnTmpV3 == Vector3.zero)
+        if (nextFruitBtnStartPos == Vector3.zero)
         {
-            nextFruitBtnTmpV3 = GameScene.view.nextFruitBtn.transform.position;
+            nextFruitBtnStartPos = GameScene.view.nextFruitBtn.transform.position;
         }
         else
         {
-            GameScene.view.nextFruitBtn.transform.position = nextFruitBtnTmpV3;
+            GameScene.view.nextFruitBtn.transform.position = nextFruitBtnStartPos;
         }
 
         bool canShow = false;
@@ -870,15 +870,15 @@ public class MainGame : MonoBehaviour
     /// 顶部出刀
     /// </summary>
     /// <param name="flyTime"></param>
-    /// <param name="disY"></param>
-    private void ShotTopKnife(float flyTime, float disY)
+    /// <param name="startY"></param>
+    private void ShotTopKnife(float flyTime, float startY)
     {
         extraKnife = Instantiate(GameScene.view.playerKnife, GameScene.view.tempGroup);
         if (!extraKnife.activeSelf)
         {
             extraKnife.SetActive(true);
         }
-        extraKnife.transform.position = new Vector3(0, disY, 0);
+        extraKnife.transform.position = new Vector3(0, startY, 0);
         extraKnife.transform.eulerAngles = new Vector3(0, 0, 180);
         extraKnife.GetComponent<Knife>().isTopKnife = true;
         Rigidbody2D knifeCloneRigid = extraKnife.GetComponent<Rigidbody2D>();

@@ -26,7 +26,7 @@ public class StoreView : MonoBehaviour
 
     #region Variables
     /// <summary>
-    /// The setter also repoints nowPanelTransform and nowItemList, so SetFrame01, SetSold and
+    /// The setter also repoints nowPanelTransform and nowItemList, so SetFrame, SetSold and
     /// SetNewFrameBox act on whichever tab was assigned last.
     /// </summary>
     private NowStoreTag nowTag
@@ -296,8 +296,8 @@ public class StoreView : MonoBehaviour
 
         // Scales the square cell by the screen aspect against the canvas default aspect. With cell
         // 250, a 1080x2340 screen (0.4615) and a default of 0.5625, the cell becomes about 205.
-        float fixedCellSizeY = fruitPanel.GetComponent<GridLayoutGroup>().cellSize.x;
-        fixedCellSizeX = fixedCellSizeY*((float)Screen.width/(float)Screen.height/(GameStatus.canvasDefaultWidth/GameStatus.canvasDefaultHeight));
+        float baseCellSize = fruitPanel.GetComponent<GridLayoutGroup>().cellSize.x;
+        fixedCellSizeX = baseCellSize*((float)Screen.width/(float)Screen.height/(GameStatus.canvasDefaultWidth/GameStatus.canvasDefaultHeight));
         Vector2 vector2FixedCellSize = new Vector2(fixedCellSizeX,fixedCellSizeX);        
 
         fruitPanel.GetComponent<GridLayoutGroup>().cellSize = vector2FixedCellSize;
@@ -332,7 +332,7 @@ public class StoreView : MonoBehaviour
             if (i > 2) SetNewFrameBox(i);
             if (i != 0)
             {
-                SetFrame01(i);            
+                SetFrame(i);            
                 fruitFrameList[i].itemObj = Instantiate(fruitItemDefaultObj,fruitFrameList[i].self.transform);
                 // targetSetList is zero-based while frames start at 1, hence i - 1.
                 fruitFrameList[i].itemObj.transform.GetChild(1).GetComponent<Image>().sprite = GameScene.view.targetSetList[i - 1].mainSprite;
@@ -363,7 +363,7 @@ public class StoreView : MonoBehaviour
             if (i > 2) SetNewFrameBox(i);
             if (i != 0)
             {
-                SetFrame01(i);            
+                SetFrame(i);            
                 knifeFrameList[i].itemObj = Instantiate(knifeItemDefaultObj, knifeFrameList[i].self.transform);
                 knifeFrameList[i].itemObj.transform.GetChild(1).GetComponent<Image>().sprite =
                     GameScene.view.knifeSetList[setOrder].color[colorOrder].GetComponent<SpriteRenderer>().sprite;
@@ -393,7 +393,7 @@ public class StoreView : MonoBehaviour
             if (i > 2) SetNewFrameBox(i);
             if (i != 0)
             {
-                SetFrame01(i);            
+                SetFrame(i);            
                 wallFrameList[i].itemObj = Instantiate(wallItemDefaultObj, wallFrameList[i].self.transform);
                 wallFrameList[i].itemObj.GetComponent<Image>().sprite = wallItemSetList[i - 1];
                 wallFrameList[i].itemObj.name = wallItemSetList[i - 1].name;
@@ -527,7 +527,7 @@ public class StoreView : MonoBehaviour
     /// Binds panel child i to frame i and copies sku, price, sold state and tag from the item list.
     /// The panel child index must equal the list index.
     /// </summary>
-    private void SetFrame01(int i)
+    private void SetFrame(int i)
     {
         nowPanelTransform.GetChild(i).GetComponent<Button>().onClick.AddListener(() =>
         {
