@@ -666,11 +666,8 @@ public class GameView : MonoBehaviour
         coinImgTrans = coinImgObj.GetComponent<Transform>();
 
 
-        // Offsets the tip group horizontally by the canvas width scaled to the screen's aspect,
-        // divided back by the default width. Screen.width / Screen.height are ints, so if
-        // canvasDefaultHeight is an int the inner division truncates; with width 1080, height 1920
-        // and a default height of 1920, the ratio is 1 and the result is 1080/1920 times the
-        // default width over itself.
+        // Offsets the tip group horizontally by the screen width in canvas units
+        // (Screen.width * canvasDefaultHeight / Screen.height); the default width cancels out.
         tipGroupTrans.localPosition = new Vector3((GameStatus.canvasDefaultWidth * (Screen.width / (Screen.height / GameStatus.canvasDefaultHeight))) / GameStatus.canvasDefaultWidth, 0, 0);
 
         // Once any stage has been passed, the tutorial is destroyed. Later code must not touch

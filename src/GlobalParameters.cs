@@ -90,15 +90,15 @@ public class GlobalParameters
    /// </summary>
    public List<int> NewKnifePromptWhenAppTimeMinutesReachList = new List<int>{ 8, 16, 24 };
    /// <summary>
-   /// This list has three entries, the same count as NewKnifePromptWhenAppTimeMinutesReachList, so
-   /// each time threshold may pair with a knife order.
+   /// One knife order a time threshold of NewKnifePromptWhenAppTimeMinutesReachList: both are read
+   /// at reminderShowCount.
    /// </summary>
    public List<int> newKnifeReminderShowKnifeOrder = new List<int>{30, 6, 18};
 
    /// <summary>
    /// Index 0 is the "Random" entry and the last entries are "Null" slots. Both are priced 9999,
    /// which puts them outside the normal 15 to 30 range. Keep these slots in place, because the
-   /// store appears to address items by their position in the list.
+   /// store addresses items by their position in the list.
    /// </summary>
    public List<StoreView.FrameList> fruitItemList = new List<StoreView.FrameList>
    {

@@ -70,7 +70,7 @@ public class StoreController : MonoBehaviour {
 			View.enterBtn.GetComponent<RectTransform>().offsetMax = new Vector2(229f, 222f);
 			View.enterBtn.GetComponent<RectTransform>().offsetMin = new Vector2(-5f, 0f);
 
-			// Tab 0 (fruit). The reminder opens with tab 1.
+			// Entry 0: the store button. The reminder opens with entry 1.
 			Model.OpenStore(0);
 			GameStatus.isStoreShowing = true;
 		}

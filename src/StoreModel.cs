@@ -939,7 +939,7 @@ public class StoreModel : MonoBehaviour
         Scenes.ScreenLock(true);
 
         GameStatus.stayInScene = StayInScene.Null;
-        // Every way out of the store ends it; the select paths never cleared it.
+        // Every way out of the store clears the store-showing flag.
         GameStatus.isStoreShowing = false;
 
         GameScene.instance.MainCanvas.gameObject.SetActive(true);
