@@ -1126,7 +1126,7 @@ public class GameModel : MonoBehaviour
 			}
 			// For missions, the slide-out transition plays only after the mission's last stage.
 			// Stages inside a mission switch in place.
-			if (GameStatus.nowMission == 0 || (GameStatus.nowMission != 0 && GameStatus.missionStageOrder == OGTuner.globalParam.missionParamList[GameStatus.nowMission].stageParamList.Count))
+			if (GameStatus.nowMission == 0 || GameStatus.missionStageOrder == OGTuner.globalParam.missionParamList[GameStatus.nowMission].stageParamList.Count)
 			{
 				// Screen.width / (Screen.height / canvasDefaultHeight) is the screen width in
 				// canvas units. Example: 1080x1920 with default height 1920 gives 1080. Items
@@ -1231,7 +1231,7 @@ public class GameModel : MonoBehaviour
 			}
 			GameStatus.nowKnifeLeft = OGTuner.globalParam.missionParamList[GameStatus.nowMission].totalLeftKnife;
 			view.stageNumberText.fontSize = 100;
-			view.stageNumberText.text = ("Mission " + GameStatus.nowMission.ToString());
+			view.stageNumberText.text = "Mission " + GameStatus.nowMission.ToString();
 			if (TechMgr.Datastore.GameDb.missionDataList[GameStatus.nowMission - 1].attempts > 0)
 			{
 				if (GameStatus.missionStageOrder == 0)
@@ -1638,7 +1638,7 @@ public class GameModel : MonoBehaviour
 		//show gift
 		yield return GameScene.giftMgr.StartCoroutine("ShowGiftBarIfConditionOk");
 
-		if (GameStatus.nowMission != 0 || (GameStatus.nowMission == 0 && !GameStatus.isHomeShowing))
+		if (GameStatus.nowMission != 0 || !GameStatus.isHomeShowing)
 		{
 			ResumeAll();
 		}

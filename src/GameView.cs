@@ -711,7 +711,7 @@ public class GameView : MonoBehaviour
     /// </summary>
     public void ActiveStoreUI(bool isActive)
     {
-        if (!isActive || (isActive && GameStatus.enableStore))
+        if (!isActive || GameStatus.enableStore)
         {
             if (!GameScene.instance.StoreCanvas.gameObject.activeSelf && isActive)
                 GameScene.instance.StoreCanvas.gameObject.SetActive(true);

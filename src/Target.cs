@@ -85,7 +85,7 @@ public class Target : MonoBehaviour {
 		Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Poke_First);
 
 		// The second poke sound follows the first after the configured delay.
-		LeanTween.delayedCall((Singleton<GameMgr>.Instance.Audios.Poke_First_Delay), () =>
+		LeanTween.delayedCall(Singleton<GameMgr>.Instance.Audios.Poke_First_Delay, () =>
 		{
             Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.Poke);
 		});
